@@ -637,7 +637,7 @@ namespace MeterView
 
         public static void CreateEventLogFile()
         {
-            string dir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + Settings.Default.CompanyName + @"\Logs";
+            string dir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + Properties.Settings.Default.CompanyName + @"\Logs";
             try
             {
                 if (!Directory.Exists(dir))
