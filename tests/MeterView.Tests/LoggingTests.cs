@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace MeterView.Tests
+{
+    public class LoggingTests
+    {
+        [Fact]
+        public void AnEventReachesEventLogDat()
+        {
+            string message = "test event " + Guid.NewGuid();
+            MVLogger.Instance.LogEvent(message, true);
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + Properties.Settings.Default.CompanyName + @"\" + @"Logs", "eventlog.dat");
+            Assert.Contains("\t" + message, File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void BasicFileLogEventHandlerWritesOneLinePerMessage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mv-basic-" + Guid.NewGuid() + ".log");
+            LoggerEventHandler handler = new BasicFileLogEventHandler(file);
+            LoggerMessage message = new LoggerMessage(2, "WARN", "comm", "no reply");
+            handler.publish(message);
+            handler.shutdown();
+            Assert.Equal("[" + DateTime.FromFileTime(message.time) + " [2:WARN (comm)] no reply ]\r\n", File.ReadAllText(file));
+        }
+    }
+}
