@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 using System.Collections.Generic;
 
-using MeterView.StringExtensions;
+using StringExtensions;
 
 namespace MeterView
 {

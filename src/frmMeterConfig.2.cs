@@ -26,9 +26,7 @@ namespace MeterView
 
     private int displayDP { get; set; }
 
-    public string ProductId { get; }
 
-    public string FirmwareVersion { get; }
 
     public TabControl tabControl1;
 

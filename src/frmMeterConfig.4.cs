@@ -588,11 +588,11 @@ namespace MeterView
 			{
 				// The first digit "1" selects relay 2. The mode digits follow the same rule as
 				// relay 1, with index 5 sent as "7".
-				s = "1" + ((this.cbFailSafe1.Checked == false)? "0" : "1") + "7";
+				s = "1" + ((this.cbFailSafe2.Checked == false)? "0" : "1") + "7";
 			}
 			else
 			{
-				s = "1" + ((this.cbFailSafe1.Checked == false)? "0" : "1") + cbRA2Mode.SelectedIndex.ToString();
+				s = "1" + ((this.cbFailSafe2.Checked == false)? "0" : "1") + cbRA2Mode.SelectedIndex.ToString();
 			}
 
 			if( Upload( "27", address, s ) == false )

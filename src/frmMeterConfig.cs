@@ -8,8 +8,6 @@ namespace MeterView
 {
     public partial class frmMeterConfig : Form
     {
-        private int displayDP { get; set; }
-        public frmSingle FormParent { get; set; }
         public string ProductId { get { return MeterView.Properties.Settings.Default.FirmwareSFT; } }
         public string FirmwareVersion { get { return MeterView.Properties.Settings.Default.FirmwareVersion; } }
 
@@ -34,8 +32,6 @@ namespace MeterView
 
         }
 
-        private ConfigSettings saved;
-        private int meterId;
 
         private IContainer components;
         private MenuStrip menuStrip1;
@@ -45,14 +41,6 @@ namespace MeterView
         private Button btnWriteToMeter;
         private Button btnReadMeter;
         private Button btnExit;
-        public TabControl tabControl1;
-        private TabPage tabPage2;
-        private TabPage tabPage3;
-        private TabPage tabPage4;
-        private TabPage tabPage5;
-        public ComboBox cbTempSensor;
-        private ComboBox cbTemperature;
-        public ComboBox cbInputType;
         private ToolStripMenuItem saveConfigurationToolStripMenuItem;
         private ToolStripMenuItem loadConfigurationCtrlLToolStripMenuItem;
         private ToolStripMenuItem exportToHTMLCtrlEToolStripMenuItem;
@@ -69,20 +57,9 @@ namespace MeterView
         private Label label1;
         private Label label4;
         private StatusStrip statusStrip1;
-        public ToolStripStatusLabel toolStripStatusLabel1;
         private PictureBox pictureBox1;
         private PictureBox pictureBox2;
         private PictureBox pictureBox3;
-        private GroupBox grpVoltageScaling;
-        private TextBox txtScalingVoltageDisplay2;
-        private TextBox txtScalingVoltageInput2;
-        private TextBox txtScalingVoltageDisplay1;
-        private TextBox txtScalingVoltageInput1;
-        private GroupBox grpCurrentScaling;
-        private TextBox txtScalingCurrentDisplay2;
-        private TextBox txtScalingCurrentInput2;
-        private TextBox txtScalingCurrentDisplay1;
-        private TextBox txtScalingCurrentInput1;
         private Label label12;
         private Label label11;
         private Label label10;
@@ -94,23 +71,11 @@ namespace MeterView
         private GroupBox groupBoxCfg2;
         private GroupBox groupBoxCfg1;
         private Label label13;
-        private TextBox txtRA1OffDelay;
-        private TextBox txtRA1Reset;
-        private TextBox txtRA1Delay;
-        private TextBox txtRA1SetPoint;
-        private ComboBox cbRA1Mode;
-        private CheckBox cbFailSafe1;
         private Label label18;
         private Label label19;
         private Label label20;
         private Label label21;
         private Label label22;
-        private TextBox txtRA2OffDelay;
-        private TextBox txtRA2Reset;
-        private TextBox txtRA2Delay;
-        private TextBox txtRA2SetPoint;
-        private ComboBox cbRA2Mode;
-        private CheckBox cbFailSafe2;
         private Label label17;
         private Label label16;
         private Label label15;
@@ -125,26 +90,13 @@ namespace MeterView
         private Label label24;
         private Label label23;
         private PictureBox picImageLock;
-        private ComboBox cbFunctionType;
-        private ComboBox cbIntensity;
-        private CheckBox cbRS422;
-        private TextBox txtCutoff;
-        private TextBox txtTransDelay;
-        private TextBox txtBypass;
-        private TextBox txtFilter;
-        private TextBox txtAdjust;
         private GroupBox groupBox5;
         private Label label36;
         private Label label35;
         private Label label34;
         private Label label33;
-        private TextBox txtAnalogOutOutput2;
-        private TextBox txtAnalogOutDisplay2;
-        private TextBox txtAnalogOutOutput1;
-        private TextBox txtAnalogOutDisplay1;
         private Label label38;
         private Label label37;
-        private TextBox txtSensorBreak;
         private Label label39;
         private Label label26;
         private SaveFileDialog saveFileDialog1;
@@ -156,17 +108,7 @@ namespace MeterView
         protected TabPage tabPage1;
         private Label label44;
         private Label label42;
-        private ToolTip toolTip1;
-        private TextBox txtFirmwareRev;
-        private TextBox txtProductId;
-        private Label txtAnalogOutput;
         private GroupBox groupBox1;
-        private Label labelDecimalRT;
-        public ComboBox cbDecimalRT;
-        private Label labelDecimalV;
-        public ComboBox cbDecimalV;
-        private Label labelDecimalI;
-        public ComboBox cbDecimalI;
 
         private string GetTagValue(string source, string tagName)
         {

@@ -340,7 +340,7 @@ namespace MeterView
         /// <param name="value"></param>
         public void SetLabelDisplay(int idx, string value)
         {
-            lblDisplay[idx].ForeColor = Color.FromName("red");
+            lblDisplay[idx].ForeColor = Color.FromName(value);
         }
 
         /// <summary>
@@ -714,6 +714,7 @@ namespace MeterView
         public frmSingle(bool debugMode)
         {
             InitializeComponent();
+            DebugMode = debugMode;
             if (!DesignMode)
             {
                 MVLogWriter = MVLogger.Instance;
@@ -1295,7 +1296,7 @@ namespace MeterView
                 {
                     // Relay1Status is written only on this marshalled path.
                     AsyncResult = btnRelay1[idx].BeginInvoke(new MethodInvoker(() => {
-                        btnRelay1[idx].BackColor = Color.FromName("lime");
+                        btnRelay1[idx].BackColor = Color.FromName(configArray[idx].settings.Relay1OffColor);
                         btnRelay1[idx].Text = configArray[idx].settings.Relay1OffTag;
                         tooltip.SetToolTip(btnRelay1[idx], "");
 
@@ -1305,7 +1306,7 @@ namespace MeterView
                 }
                 else
                 {
-                    btnRelay1[idx].BackColor = Color.FromName("lime");
+                    btnRelay1[idx].BackColor = Color.FromName(configArray[idx].settings.Relay1OffColor);
                     btnRelay1[idx].Text = configArray[idx].settings.Relay1OffTag;
                     tooltip.SetToolTip(btnRelay1[idx], "");
                 }
@@ -1313,7 +1314,7 @@ namespace MeterView
             else
             {
                 MethodInvoker doit = new MethodInvoker(delegate{
-                                    btnRelay1[idx].BackColor = Color.FromName("red");
+                                    btnRelay1[idx].BackColor = Color.FromName(configArray[idx].settings.Relay1OnColor);
                                     btnRelay1[idx].Text = configArray[idx].settings.Relay1OnTag;
                                     meterList[idx].Relay1Status = "ON";
                                 });
@@ -1324,7 +1325,7 @@ namespace MeterView
                 }
                 else
                 {
-                    btnRelay1[idx].BackColor = Color.FromName("red");
+                    btnRelay1[idx].BackColor = Color.FromName(configArray[idx].settings.Relay1OnColor);
                     btnRelay1[idx].Text = configArray[idx].settings.Relay1OnTag;
                 }
             } //end Not Relay Off.
@@ -1395,7 +1396,7 @@ namespace MeterView
                     if (btnRelay2[idx].InvokeRequired)
                     {
                         AsyncResult = btnRelay2[idx].BeginInvoke(new MethodInvoker(() => {
-                            btnRelay2[idx].BackColor = Color.FromName("lime");
+                            btnRelay2[idx].BackColor = Color.FromName(configArray[idx].settings.Relay2OffColor);
                             btnRelay2[idx].Text = configArray[idx].settings.Relay2OffTag;
                             tooltip.SetToolTip(btnRelay2[idx], "");
                             // Relay2Status uses "1" for off and "0" for on, matching how the HTML
@@ -1405,7 +1406,7 @@ namespace MeterView
                     }
                     else
                     {
-                        btnRelay2[idx].BackColor = Color.FromName("lime");
+                        btnRelay2[idx].BackColor = Color.FromName(configArray[idx].settings.Relay2OffColor);
                         btnRelay2[idx].Text = configArray[idx].settings.Relay2OffTag;
                         tooltip.SetToolTip(btnRelay2[idx], "");
                     }                    
@@ -1415,14 +1416,14 @@ namespace MeterView
                     if (btnRelay2[idx].InvokeRequired)
                     {
                         AsyncResult = btnRelay2[idx].BeginInvoke(new MethodInvoker(() => {
-                            btnRelay2[idx].BackColor = Color.FromName("red");
+                            btnRelay2[idx].BackColor = Color.FromName(configArray[idx].settings.Relay2OnColor);
                             btnRelay2[idx].Text = configArray[idx].settings.Relay2OnTag;
                             meterList[idx].Relay2Status = "0";
                         }));
                     }
                     else
                     {
-                        btnRelay2[idx].BackColor = Color.FromName("red");
+                        btnRelay2[idx].BackColor = Color.FromName(configArray[idx].settings.Relay2OnColor);
                         btnRelay2[idx].Text = configArray[idx].settings.Relay2OnTag;
                     }                    
                 }
@@ -2857,7 +2858,7 @@ namespace MeterView
                     //Write the initializers
                     if (DebugMode)
                     {
-                        TextWriter tw =  File.AppendText(TxtLogFileName);
+                        TextWriter tw = logFileWriter = File.AppendText(TxtLogFileName);
                         tw.Write(currdt.ToString("MM/dd/yy H:mm:ss") + "\t");
 
                         for (int i = 0; i < this.TotalMeters; i++)

@@ -14,7 +14,7 @@ namespace MeterView.Tests
             using (DialogCloser closer = new DialogCloser())
             {
                 config.SaveFile(file);
-                Assert.Contains(closer.Seen, s => s.Contains("Configuration successfully written."));
+                Assert.True(closer.Saw("Configuration successfully written."));
             }
             Config loaded = Config.LoadFile(file);
             Assert.Equal("12.34", loaded.Relay1SetPoint);
@@ -30,7 +30,7 @@ namespace MeterView.Tests
             using (DialogCloser closer = new DialogCloser())
             {
                 Assert.Null(Config.LoadFile(file));
-                Assert.Contains(closer.Seen, s => s.Contains("File must be in Json format"));
+                Assert.True(closer.Saw("File must be in Json format"));
             }
         }
 

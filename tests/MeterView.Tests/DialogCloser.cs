@@ -2,24 +2,27 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace MeterView.Tests
 {
     /// <summary>
-    /// Closes every modal window (message boxes, dialogs) that opens while it lives, answering with
-    /// the given result, and keeps their captions and texts.
+    /// Answers every message box, and every dialog whose type is named, that opens while it lives:
+    /// Prepare may fill the dialog first, then the button with the Answer result is clicked (or
+    /// the window closed with it). Keeps each window's caption and texts.
     /// </summary>
     public sealed class DialogCloser : IDisposable
     {
         private readonly System.Threading.Timer timer;
-        private readonly DialogResult answer;
+        private readonly string[] dialogs;
+        public DialogResult Answer;
+        public Action<Form> Prepare = f => { };
         public readonly List<string> Seen = new List<string>();
 
-        public DialogCloser(DialogResult answer = DialogResult.OK)
+        public DialogCloser(DialogResult answer = DialogResult.OK, params string[] dialogs)
         {
-            this.answer = answer;
+            Answer = answer;
+            this.dialogs = dialogs;
             timer = new System.Threading.Timer(_ => CloseModal(), null, 100, 100);
         }
 
@@ -27,20 +30,44 @@ namespace MeterView.Tests
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
-                if (!f.Modal || !f.IsHandleCreated) continue;
+                string type = f.GetType().Name;
+                if (!f.IsHandleCreated || !(type.Contains("MessageBox") || dialogs.Contains(type))) continue;
                 try
                 {
-                    f.BeginInvoke((Action)(() =>
-                    {
-                        if (f.IsDisposed || !f.Visible) return;
-                        lock (Seen) Seen.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)
-                            .Concat(f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f)))));
-                        f.DialogResult = answer;
-                        f.Close();
-                    }));
+                    f.BeginInvoke((Action)(() => Close(f)));
                 }
                 catch (InvalidOperationException) { }
             }
+        }
+
+        private void Close(Form f)
+        {
+            if (f.IsDisposed || !f.Visible) return;
+            lock (Seen) Seen.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)
+                .Concat(f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f)))));
+            Prepare(f);
+            Button button = Buttons(f).FirstOrDefault(b => b.DialogResult == Answer);
+            if (button != null)
+            {
+                button.PerformClick();
+                return;
+            }
+            f.DialogResult = Answer;
+            f.Close();
+        }
+
+        private static IEnumerable<Button> Buttons(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                if (child is Button) yield return (Button)child;
+                foreach (Button b in Buttons(child)) yield return b;
+            }
+        }
+
+        public bool Saw(string text)
+        {
+            lock (Seen) return Seen.Any(s => s.Contains(text));
         }
 
         public void Dispose()

@@ -1,0 +1,7 @@
+namespace MeterView
+{
+    public enum DataMode
+    {
+        Text
+    }
+}

@@ -1,0 +1,9 @@
+using System.Timers;
+
+namespace MeterView
+{
+    public class InvokeFromMe
+    {
+        public event ElapsedEventHandler RaiseMe;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace MeterView
+{
+    public class RelaySwitchEventArgs : EventArgs
+    {
+        public int meterIndex;
+    }
+}

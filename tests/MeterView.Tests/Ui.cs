@@ -1,0 +1,63 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace MeterView.Tests
+{
+    /// <summary>
+    /// Helpers for code that runs inside the program's domain: the main window, the UI thread and
+    /// the forms' private members.
+    /// </summary>
+    public static class Ui
+    {
+        public static DialogCloser Closer;
+
+        public static frmSingle Main
+        {
+            get { return Application.OpenForms.OfType<frmSingle>().FirstOrDefault(); }
+        }
+
+        public static T On<F, T>(F form, Func<F, T> code) where F : Control
+        {
+            return (T)form.Invoke((Func<T>)(() => code(form)));
+        }
+
+        public static void On<F>(F form, Action<F> code) where F : Control
+        {
+            form.Invoke((Action)(() => code(form)));
+        }
+
+        /// <summary>Calls a form's private method on the UI thread.</summary>
+        public static object Call(Control form, string method, params object[] args)
+        {
+            return form.Invoke((Func<object>)(() => form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(form, args)));
+        }
+
+        /// <summary>Starts a form's private method on the UI thread without waiting (for one that opens a modal window).</summary>
+        public static void Post(Control form, string method, params object[] args)
+        {
+            form.BeginInvoke((Action)(() => form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(form, args)));
+        }
+
+        public static T Get<T>(object o, string member)
+        {
+            Type t = o.GetType();
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+            PropertyInfo p = t.GetProperty(member, all);
+            return (T)(p != null ? p.GetValue(o) : t.GetField(member, all).GetValue(o));
+        }
+
+        public static void WaitFor(Func<bool> condition, int ms = 15000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > ms) throw new TimeoutException("condition not met in " + ms + " ms; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)));
+                Thread.Sleep(100);
+            }
+        }
+    }
+}
