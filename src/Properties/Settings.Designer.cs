@@ -14,6 +14,19 @@ namespace MeterView.Properties
             get { return defaultInstance; }
         }
 
+        /// <summary>
+        /// Mono's settings provider saves a value still at its default as an empty one, so every
+        /// value is set before a save.
+        /// </summary>
+        public Settings()
+        {
+            SettingsSaving += delegate
+            {
+                foreach (global::System.Configuration.SettingsProperty p in Properties)
+                    this[p.Name] = this[p.Name];
+            };
+        }
+
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string ApplicationVersion

@@ -1,6 +1,4 @@
 using System;
-using System.ComponentModel;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -22,25 +20,24 @@ namespace MeterView.Tests
 
         public App()
         {
+            // A data folder of its own: the program's settings, meter files and logs start empty.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "meterview-" + Guid.NewGuid())).FullName);
             Environment.SetEnvironmentVariable("METERVIEW_STUB_ADDRESSES", "00,02,03,04");
             Environment.SetEnvironmentVariable("METERVIEW_STUB_FIRMWARE", "3.10,1.50,2.30,2.70");
             string dir = Path.GetDirectoryName(new Uri(typeof(App).Assembly.CodeBase).LocalPath);
-            domain = AppDomain.CreateDomain("MeterView", null, new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = Path.Combine(dir, "MeterView.exe.config"), ShadowCopyFiles = "false" });
+            domain = AppDomain.CreateDomain("MeterView", null, new AppDomainSetup { ApplicationBase = dir, ShadowCopyFiles = "false" });
             domain.DoCallBack(Prepare);
-            thread = new Thread(() => { try { domain.ExecuteAssembly(Path.Combine(dir, "MeterView.exe")); } catch (Exception e) { File.WriteAllText("/tmp/app-ex.txt", e.ToString()); } });
+            thread = new Thread(() => { try { domain.ExecuteAssembly(Path.Combine(dir, "MeterView.exe")); } catch (Exception e) { Console.Error.WriteLine(e); } });
             thread.Start();
             Run(() => Ui.WaitFor(() => Ui.Main != null && Ui.Get<bool>(Ui.Main, "IsLoadComplete"), 20000));
         }
 
         /// <summary>
-        /// First start: no saved settings, so frmSetup asks for the number of meters (10 is
+        /// First start: nothing saved, so frmSetup asks for the number of meters (10 is
         /// chosen); meter 0 is enabled by default, meter 1 is enabled at the absent address 01.
         /// </summary>
         private static void Prepare()
         {
-            foreach (SettingsProperty p in Properties.Settings.Default.Properties)
-                Properties.Settings.Default[p.Name] = TypeDescriptor.GetConverter(p.PropertyType).ConvertFromInvariantString((string)p.DefaultValue);
-            Properties.Settings.Default.Save();
             for (int i = 0; i < 10; i++)
             {
                 ConfigSettings cs = new ConfigSettings();
