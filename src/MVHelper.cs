@@ -642,7 +642,7 @@ namespace MeterView
             {
                 if (!Directory.Exists(dir))
                     Directory.CreateDirectory(dir);
-                string file = $@"{dir}\eventLog.dat";
+                string file = $@"{dir}\eventlog.dat";
                 if (!File.Exists(file))
                     File.Create(file).Dispose();
             }

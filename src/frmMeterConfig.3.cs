@@ -581,9 +581,8 @@ namespace MeterView
             Upload("EF", address, "38" + value2);
             frmProgress.CompleteStep(1);
             // 48 is formatted as hex "30" and used as the register prefix. The input is multiplied
-            // by 100 before conversion, so 4 becomes 400. Convert.ToInt32 throws on non-integer
-            // text such as "4.5".
-            string value3 = string.Format("{0:X}", 48) + MVHelper.FloatToHex(100 * Convert.ToInt32(txtScalingCurrentInput1.Text));
+            // by 100 before conversion, so 4 becomes 400.
+            string value3 = string.Format("{0:X}", 48) + MVHelper.FloatToHex(100 * Convert.ToSingle(txtScalingCurrentInput1.Text));
             Upload("EF", address, value3);
             frmProgress.CompleteStep(1);
             Upload("EF", address, "I");
@@ -621,10 +620,10 @@ namespace MeterView
             string value4 = Strings.Mid(value1, 3, 2) + value1.Substring(0, 2) + value1.Substring(value1.Length - 2, 2) + Strings.Mid(value1, 5, 2);
             Upload("EF", address, "48" + value4);
             frmProgress.CompleteStep(1);
-            string value5 = string.Format("{0:X}", 64) + MVHelper.FloatToHex(100 * Convert.ToInt32(txtScalingVoltageInput1.Text));
+            string value5 = string.Format("{0:X}", 64) + MVHelper.FloatToHex(100 * Convert.ToSingle(txtScalingVoltageInput1.Text));
             Upload("EF", address, value5);
             frmProgress.CompleteStep(1);
-            value5 = string.Format("{0:X}", 68) + MVHelper.FloatToHex(100 * Convert.ToInt32(txtScalingVoltageInput2.Text));
+            value5 = string.Format("{0:X}", 68) + MVHelper.FloatToHex(100 * Convert.ToSingle(txtScalingVoltageInput2.Text));
             Upload("EF", address, value5);
             frmProgress.CompleteStep(1);
             txtScalingVoltageInput2.Text = txtScalingVoltageInput2.Text;
@@ -710,7 +709,7 @@ namespace MeterView
             // The adjust value is sent as a sign, "000", and a magnitude of at least three digits.
             // For example, a magnitude of 12 gives "-000012". A magnitude of 1000 or more adds
             // digits and lengthens the string.
-            if (Convert.ToInt32(txtAdjust.Text) < 0)
+            if (Convert.ToSingle(txtAdjust.Text) < 0)
             {
                 value1 = "-000" + string.Format("{0:000}", Math.Abs(Convert.ToInt32(MVHelper.MoveDecimalPoint(txtAdjust.Text, 0))));
             }

@@ -300,7 +300,7 @@ namespace MeterView
 		/// <returns></returns>
 		public string GetLabelDisplay(int idx)
         {
-            return lblDisplay[idx].ForeColor.ToString();
+            return lblDisplay[idx].ForeColor.Name;
         }
 
         /// <summary>
@@ -2354,15 +2354,13 @@ namespace MeterView
 
         private void btnRelay1_Click(object sender, EventArgs e)
         {
-            int meterId = GetCurrentMeterId();
-            // The acknowledge goes to CurrentMeter, the meter last selected by a group box click
-            // or its context menu.
+            int meterId = (int)((Button)sender).Tag;
             meterList[meterId].Relay1Ack = true;           
         }
 
         private void btnRelay2_Click(object sender, EventArgs e)
         {
-            int meterId = GetCurrentMeterId();            
+            int meterId = (int)((Button)sender).Tag;
             meterList[meterId].Relay2Ack = true;            
         }
 

@@ -128,7 +128,7 @@ namespace MeterView.Stubs
         private char curve = 'L';
         private char dimming = '8';
         // 44: display 1, display 2, output 1, output 2; 43: sensor break; 2A: current 1, 2, voltage 1, 2.
-        private readonly double[] analog = { 0, 100, 4, 20 };
+        private readonly double[] analog = { 0, 99.99, 4, 20 };
         private double sensorBreak = 3;
         private readonly double[] scaling = { 0, 100, 0, 100 };
         // 35: float table, 8 hex digits per sub-address; 45: two floats.

@@ -10,7 +10,7 @@ namespace MeterView.Tests
     /// <summary>
     /// The program as it runs: MeterView.exe (stub build) executed in an application domain of its
     /// own, so that Program.Main starts it and the entry assembly is the program's. The stand-in
-    /// line has meters at 00 (firmware 3.10), 02 (1.50), 03 (2.30) and 04 (2.70); none at 01.
+    /// line has meters at 00 (firmware 3.10), 02 (1.50), 03 (2.30), 04 (2.70) and 05 (3.10); none at 01.
     /// Tests run their code inside that domain with Run.
     /// </summary>
     public sealed class App : IDisposable
@@ -22,8 +22,8 @@ namespace MeterView.Tests
         {
             // A data folder of its own: the program's settings, meter files and logs start empty.
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "meterview-" + Guid.NewGuid())).FullName);
-            Environment.SetEnvironmentVariable("METERVIEW_STUB_ADDRESSES", "00,02,03,04");
-            Environment.SetEnvironmentVariable("METERVIEW_STUB_FIRMWARE", "3.10,1.50,2.30,2.70");
+            Environment.SetEnvironmentVariable("METERVIEW_STUB_ADDRESSES", "00,02,03,04,05");
+            Environment.SetEnvironmentVariable("METERVIEW_STUB_FIRMWARE", "3.10,1.50,2.30,2.70,3.10");
             string dir = Path.GetDirectoryName(new Uri(typeof(App).Assembly.CodeBase).LocalPath);
             domain = AppDomain.CreateDomain("MeterView", null, new AppDomainSetup { ApplicationBase = dir, ShadowCopyFiles = "false" });
             domain.DoCallBack(Prepare);

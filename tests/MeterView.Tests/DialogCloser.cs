@@ -14,7 +14,7 @@ namespace MeterView.Tests
     public sealed class DialogCloser : IDisposable
     {
         private readonly System.Threading.Timer timer;
-        private readonly string[] dialogs;
+        public readonly List<string> Dialogs;
         public DialogResult Answer;
         public Action<Form> Prepare = f => { };
         public readonly List<string> Seen = new List<string>();
@@ -22,7 +22,7 @@ namespace MeterView.Tests
         public DialogCloser(DialogResult answer = DialogResult.OK, params string[] dialogs)
         {
             Answer = answer;
-            this.dialogs = dialogs;
+            Dialogs = new List<string>(dialogs);
             timer = new System.Threading.Timer(_ => CloseModal(), null, 100, 100);
         }
 
@@ -31,7 +31,7 @@ namespace MeterView.Tests
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
                 string type = f.GetType().Name;
-                if (!f.IsHandleCreated || !(type.Contains("MessageBox") || dialogs.Contains(type))) continue;
+                if (!f.IsHandleCreated || !(type.Contains("MessageBox") || Dialogs.Contains(type))) continue;
                 try
                 {
                     f.BeginInvoke((Action)(() => Close(f)));
