@@ -289,6 +289,37 @@ namespace MeterView.Tests
         }
 
         [Fact]
+        public void TheDebugSwitchMakesTheSameButtonsWriteTheTabSeparatedTextLog()
+        {
+            App.Run(() =>
+            {
+                frmSingle f = Ui.Main;
+                string file = Path.Combine(Path.GetTempPath(), "mv-log-" + Guid.NewGuid() + ".txt");
+                Answer(DialogResult.OK, "DialogForm", d => SaveAs(d, file));
+                // A second main window as Program.Main makes it with the switch, sharing the first one's meters (never shown).
+                frmSingle debug = Ui.On(f, x => new frmSingle(true) { TotalMeters = x.TotalMeters, configArray = x.configArray, meterList = x.meterList });
+                Ui.On(f, x => debug.Handle);
+                typeof(frmSingle).GetField("logImages", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(debug, Ui.Get<Icon[]>(f, "logImages"));
+                Button start = Ui.Get<Button>(debug, "btnStartLog");
+                try
+                {
+                    Ui.Call(debug, "btnStartLog_Click", start, EventArgs.Empty);
+                    Assert.Equal("&Stop", start.Text);
+                    Ui.WaitFor(() => Ui.On(f, x => File.ReadAllLines(file).Length) >= 2, 5000);
+                    Ui.Call(debug, "btnStartLog_Click", start, EventArgs.Empty);
+                    Assert.Equal("&Start", start.Text);
+                    foreach (string line in Ui.On(f, x => File.ReadAllLines(file)))
+                        Assert.Matches(@"^\d\d/\d\d/\d\d \d+:\d\d:\d\d\t[^\t]*\t[^\t]*\t$", line);
+                    Assert.False(File.Exists(Path.ChangeExtension(file, ".htm")));
+                }
+                finally
+                {
+                    Ui.On(debug, x => x.Dispose());
+                }
+            });
+        }
+
+        [Fact]
         public void SerialSettingsChangeTheBaudRateSaveItAndPollingResumes()
         {
             App.Run(() =>
