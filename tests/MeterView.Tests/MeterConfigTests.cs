@@ -137,25 +137,25 @@ namespace MeterView.Tests
         {
             With(slot, DialogResult.No, "Saved settings", form =>
             {
-            Ui.On(form, f =>
-            {
-                string[] texts =
+                Ui.On(form, f =>
                 {
-                    "txtRA1SetPoint", "12.34", "txtRA1Reset", "-1.50", "txtRA2SetPoint", "8.75", "txtRA2Reset", "2.25",
-                    "txtRA1Delay", "5", "txtRA1OffDelay", "6", "txtRA2Delay", "7", "txtRA2OffDelay", "8",
-                    "txtFilter", "20", "txtBypass", "1.5", "txtAdjust", "1.5", "txtTransDelay", "15", "txtCutoff", "1.25",
-                    "txtScalingCurrentInput1", "4.50", "txtScalingCurrentDisplay1", "-5.00", "txtScalingCurrentInput2", "19.00", "txtScalingCurrentDisplay2", "50.00",
-                    "txtScalingVoltageInput1", "1.00", "txtScalingVoltageDisplay1", "-2.00", "txtScalingVoltageInput2", "9.00", "txtScalingVoltageDisplay2", "80.00",
-                    "txtAnalogOutDisplay1", "1.00", "txtAnalogOutOutput1", "4.50", "txtAnalogOutDisplay2", "90.00", "txtAnalogOutOutput2", "19.50", "txtSensorBreak", "3.50"
-                };
-                for (int i = 0; i < texts.Length; i += 2)
-                    Ui.Get<Control>(f, texts[i]).Text = texts[i + 1];
-                Ui.Get<ComboBox>(f, "cbRA1Mode").SelectedIndex = 2;
-                Ui.Get<ComboBox>(f, "cbRA2Mode").SelectedIndex = 3;
-                Ui.Get<CheckBox>(f, "cbFailSafe1").Checked = true;
-                Ui.Get<CheckBox>(f, "cbFailSafe2").Checked = false;
-                Ui.Get<ComboBox>(f, "cbFunctionType").SelectedIndex = 1;
-                Ui.Get<ComboBox>(f, "cbIntensity").SelectedIndex = 3;
+                    string[] texts =
+                    {
+                        "txtRA1SetPoint", "12.34", "txtRA1Reset", "-1.50", "txtRA2SetPoint", "8.75", "txtRA2Reset", "2.25",
+                        "txtRA1Delay", "5", "txtRA1OffDelay", "6", "txtRA2Delay", "7", "txtRA2OffDelay", "8",
+                        "txtFilter", "20", "txtBypass", "1.5", "txtAdjust", "1.5", "txtTransDelay", "15", "txtCutoff", "1.25",
+                        "txtScalingCurrentInput1", "4.50", "txtScalingCurrentDisplay1", "-5.00", "txtScalingCurrentInput2", "19.00", "txtScalingCurrentDisplay2", "50.00",
+                        "txtScalingVoltageInput1", "1.00", "txtScalingVoltageDisplay1", "-2.00", "txtScalingVoltageInput2", "9.00", "txtScalingVoltageDisplay2", "80.00",
+                        "txtAnalogOutDisplay1", "1.00", "txtAnalogOutOutput1", "4.50", "txtAnalogOutDisplay2", "90.00", "txtAnalogOutOutput2", "19.50", "txtSensorBreak", "3.50"
+                    };
+                    for (int i = 0; i < texts.Length; i += 2)
+                        Ui.Get<Control>(f, texts[i]).Text = texts[i + 1];
+                    Ui.Get<ComboBox>(f, "cbRA1Mode").SelectedIndex = 2;
+                    Ui.Get<ComboBox>(f, "cbRA2Mode").SelectedIndex = 3;
+                    Ui.Get<CheckBox>(f, "cbFailSafe1").Checked = true;
+                    Ui.Get<CheckBox>(f, "cbFailSafe2").Checked = false;
+                    Ui.Get<ComboBox>(f, "cbFunctionType").SelectedIndex = 1;
+                    Ui.Get<ComboBox>(f, "cbIntensity").SelectedIndex = 3;
             });
             string[] written = fields.Select(x => Value(form, x)).ToArray();
             Ui.Closer.Answer = DialogResult.Yes;
