@@ -70,6 +70,10 @@ namespace MeterView
                 return _instance;
             }
         }
+        /// <summary>The eventlog.dat the instance writes to.</summary>
+        public static string LogFileName {
+            get { return logFileName; }
+        }
         public void SetLoggerControl(TextBox textBox) {
             this.loggerTextBox = textBox;
         }

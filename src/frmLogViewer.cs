@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Windows.Forms;
 
@@ -12,9 +11,7 @@ namespace MeterView
         public frmLogViewer(frmSingle parent)
         {
             InitializeComponent();
-            // Built the same way as MVLogger's logDir and logFileName.
-            string logDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + Properties.Settings.Default.CompanyName + @"\" + @"Logs";
-            string logFileName = Path.Combine(logDir, "eventlog.dat");
+            string logFileName = MVLogger.LogFileName;
             if (File.Exists(logFileName))
             {
                 txtLog.Text = File.ReadAllText(logFileName);

@@ -46,7 +46,7 @@ namespace MeterView.Tests
             lock (Seen) Seen.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)
                 .Concat(f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f)))));
             Prepare(f);
-            Button button = Buttons(f).FirstOrDefault(b => b.DialogResult == Answer);
+            Button button = Ui.All(f).OfType<Button>().FirstOrDefault(b => b.DialogResult == Answer);
             if (button != null)
             {
                 button.PerformClick();
@@ -54,15 +54,6 @@ namespace MeterView.Tests
             }
             f.DialogResult = Answer;
             f.Close();
-        }
-
-        private static IEnumerable<Button> Buttons(Control c)
-        {
-            foreach (Control child in c.Controls)
-            {
-                if (child is Button) yield return (Button)child;
-                foreach (Button b in Buttons(child)) yield return b;
-            }
         }
 
         public bool Saw(string text)

@@ -11,8 +11,8 @@ namespace MeterView.Tests
         {
             string message = "test event " + Guid.NewGuid();
             MVLogger.Instance.LogEvent(message, true);
-            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + Properties.Settings.Default.CompanyName + @"\" + @"Logs", "eventlog.dat");
-            Assert.Contains("\t" + message, File.ReadAllText(file));
+            Assert.EndsWith("eventlog.dat", MVLogger.LogFileName);
+            Assert.Contains("\t" + message, File.ReadAllText(MVLogger.LogFileName));
         }
 
         [Fact]

@@ -242,7 +242,7 @@ namespace MeterView.Tests
             {
                 frmSingle f = Ui.Main;
                 string file = Path.Combine(Path.GetTempPath(), "mv-log-" + Guid.NewGuid() + ".htm");
-                Answer(DialogResult.OK, "DialogForm", d => SaveAs(d, file));
+                Answer(DialogResult.OK, "DialogForm", d => Ui.TypeFileName(d, file));
                 Button start = Ui.Get<Button>(f, "btnStartLog"), pause = Ui.Get<Button>(f, "btnPauseLog");
                 Func<int> rows = () => Ui.On(f, x => Regex.Matches(File.ReadAllText(file), "<tr><td>").Count);
                 Click("btnStartLog");
@@ -295,7 +295,7 @@ namespace MeterView.Tests
             {
                 frmSingle f = Ui.Main;
                 string file = Path.Combine(Path.GetTempPath(), "mv-log-" + Guid.NewGuid() + ".txt");
-                Answer(DialogResult.OK, "DialogForm", d => SaveAs(d, file));
+                Answer(DialogResult.OK, "DialogForm", d => Ui.TypeFileName(d, file));
                 // A second main window as Program.Main makes it with the switch, sharing the first one's meters (never shown).
                 frmSingle debug = Ui.On(f, x => new frmSingle(true) { TotalMeters = x.TotalMeters, configArray = x.configArray, meterList = x.meterList });
                 Ui.On(f, x => debug.Handle);
@@ -524,16 +524,6 @@ namespace MeterView.Tests
             if (dialog != null && !Ui.Closer.Dialogs.Contains(dialog))
                 Ui.Closer.Dialogs.Add(dialog);
             lock (Ui.Closer.Seen) Ui.Closer.Seen.Clear();
-        }
-
-        /// <summary>Types a file name into Mono's file dialog (a CommonDialog.DialogForm) and clicks Save.</summary>
-        private static void SaveAs(Form dialog, string file)
-        {
-            List<Control> all = new List<Control> { dialog };
-            for (int i = 0; i < all.Count; i++)
-                all.AddRange(all[i].Controls.Cast<Control>());
-            all.First(c => c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
-            ((Button)all.First(c => c is Button && c.Text == "Save")).PerformClick();
         }
 
         private static void CloseAlerts()

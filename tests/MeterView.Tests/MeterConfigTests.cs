@@ -62,21 +62,12 @@ namespace MeterView.Tests
             Ui.WaitFor(() =>
             {
                 if (Application.OpenForms.OfType<frmMeterConfig>().Any())
-                    Ui.On(form, f => { foreach (TextBox t in All(f).OfType<TextBox>().Where(t => t.Text == "n/a")) t.Text = "0"; f.Close(); });
+                    Ui.On(form, f => { foreach (TextBox t in Ui.All(f).OfType<TextBox>().Where(t => t.Text == "n/a")) t.Text = "0"; f.Close(); });
                 return !Application.OpenForms.OfType<frmMeterConfig>().Any() && Ui.Main.CommStarted;
             });
             // A progress form left open by a failed upload (see report).
             foreach (FrmProgress p in Application.OpenForms.OfType<FrmProgress>().ToList())
                 Ui.On(p, x => x.Close());
-        }
-
-        private static IEnumerable<Control> All(Control c)
-        {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in All(x)) yield return y;
-            }
         }
 
         private static string Text(frmMeterConfig form, string box)
@@ -107,11 +98,7 @@ namespace MeterView.Tests
         {
             Form dialog = null;
             Ui.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible)) != null);
-            Ui.On(dialog, f =>
-            {
-                All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                All(f).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
-            });
+            Ui.On(dialog, f => Ui.TypeFileName(f, path));
         }
 
         private static readonly string[] Common =

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -48,6 +49,23 @@ namespace MeterView.Tests
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
             PropertyInfo p = t.GetProperty(member, all);
             return (T)(p != null ? p.GetValue(o) : t.GetField(member, all).GetValue(o));
+        }
+
+        /// <summary>Every control inside a control, at any depth.</summary>
+        public static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in All(x)) yield return y;
+            }
+        }
+
+        /// <summary>Types a path into Mono's file dialog (a CommonDialog.DialogForm) and presses Save or Open.</summary>
+        public static void TypeFileName(Form dialog, string path)
+        {
+            All(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            All(dialog).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
         }
 
         public static void WaitFor(Func<bool> condition, int ms = 15000)
