@@ -283,9 +283,6 @@ namespace MeterView
             // buffered, so shorter replies never signal a port as found.
             _serialPort.ReceivedBytesThreshold = 8;  // response packets are 19 bytes, but test packet is 8 bytes
             _serialPort.DataReceived += new SerialDataReceivedEventHandler(serialPort_Rx);
-            // This subscription is to the same receivedPacket the constructor subscribes to again
-            // after detection, so at construction the handler is attached twice.
-            receivedPacket.PacketReceived += OnPacketRecieved;
 
             try
             {
@@ -297,7 +294,14 @@ namespace MeterView
 
                 if (!_serialPort.IsOpen)
                 {
-                    _serialPort.Open();
+                    try
+                    {
+                        _serialPort.Open();
+                    }
+                    catch (Exception ex)
+                    {
+                        MVLogWriter.LogEvent("Port " + _serialPort.PortName + " not available: " + ex.Message, false);
+                    }
                     _serialPort.DtrEnable = true;
                 }
                 // SOH, "00109F", ETX is turned into hex text and back into bytes. The round trip
@@ -310,11 +314,14 @@ namespace MeterView
 
                 byte[] btSend = MVHelper.StringToByteArray(testPacket);
 
-                _serialPort.Write(btSend, 0, btSend.Length);
+                if (_serialPort.IsOpen)
+                {
+                    _serialPort.Write(btSend, 0, btSend.Length);
+                }
 
-                // No answer within 2 s closes the port and falls through to the full scan. The
-                // scan reaches the saved port again if it is listed.
-                if (!_eventReceived.WaitOne(2000, false))
+                // A port that did not open, or no answer within 2 s, closes the port and falls
+                // through to the full scan. The scan reaches the saved port again if it is listed.
+                if (!_serialPort.IsOpen || !_eventReceived.WaitOne(2000, false))
                 {
                     _serialPort.Close();
                 }
@@ -913,6 +920,15 @@ namespace MeterView
         /// instance, such as an entry queued by GetMeterReading, no longer changes when the next
         /// reply arrives. The old instance keeps its handler subscription.
         /// </summary>
+        /// <summary>
+        /// The decimal point lists' item for a count of decimals read from the meter: "1 Decimal"
+        /// to "3 Decimal", any other count "None".
+        /// </summary>
+        private static string DecimalPointItem(string decimals)
+        {
+            return decimals == "1" || decimals == "2" || decimals == "3" ? decimals + " Decimal" : "None";
+        }
+
         public void ResetPacket()
         {
             receivedPacket.Clear();
@@ -1562,8 +1578,8 @@ namespace MeterView
                 currDecimalPoints = MVHelper.Hex2DecString(rawPacket.Substring(9, 2));
                 voltDecimalPoints = MVHelper.Hex2DecString(rawPacket.Substring(12, 2));
 
-                config.DecimalPointI = currDecimalPoints;
-                config.DecimalPointV = voltDecimalPoints;
+                config.DecimalPointI = DecimalPointItem(currDecimalPoints);
+                config.DecimalPointV = DecimalPointItem(voltDecimalPoints);
             }
             frmProgress.CompleteStep(1);
 
@@ -1896,8 +1912,8 @@ namespace MeterView
                 currDecimalPoints = MVHelper.Hex2DecString(rawPacket.Substring(9, 2));
                 voltDecimalPoints = MVHelper.Hex2DecString(rawPacket.Substring(12, 2));
 
-                config.DecimalPointI = currDecimalPoints;
-                config.DecimalPointV = voltDecimalPoints;
+                config.DecimalPointI = DecimalPointItem(currDecimalPoints);
+                config.DecimalPointV = DecimalPointItem(voltDecimalPoints);
             }
             frmProgress.CompleteStep(1);
 
@@ -2129,6 +2145,8 @@ namespace MeterView
             }
             frmProgress.CompleteStep(1);
 
+            // The reset points take the set points' decimals, so the decimal lists leave them as read.
+            string resetFormat = config.DecimalPoint == "3 Decimal" ? "0.000" : config.DecimalPoint == "2 Decimal" ? "#0.00" : config.DecimalPoint == "1 Decimal" ? "##0.0" : "0.#";
 
             // Get Relay 1 (Coarse) Reset Point
             receivedPacket.Clear();
@@ -2139,7 +2157,7 @@ namespace MeterView
             if (!string.IsNullOrEmpty(rawPacket))
             {
                 float procCurrent = Convert.ToSingle(rawPacket.Substring(3, 7));
-                config.Relay1ResetPoint = procCurrent.ToString();
+                config.Relay1ResetPoint = procCurrent.ToString(resetFormat);
             }
 
             frmProgress.CompleteStep(1);
@@ -2153,7 +2171,7 @@ namespace MeterView
             if (!string.IsNullOrEmpty(rawPacket))
             {
                 float procCurrent = Convert.ToSingle(rawPacket.Substring(3, 7));
-                config.Relay2ResetPoint = procCurrent.ToString();
+                config.Relay2ResetPoint = procCurrent.ToString(resetFormat);
             }
 
             frmProgress.CompleteStep(1);

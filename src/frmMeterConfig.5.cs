@@ -823,7 +823,7 @@ namespace MeterView
         {
             try
             {
-                float output = float.Parse(txtBypass.Text);
+                double output = double.Parse(txtBypass.Text);
                 if (output < 0.2 || output > 99.9)
                 {
                     e.Cancel = true;

@@ -740,7 +740,7 @@ namespace MeterView
                 if (Properties.Settings.Default.Configured == false)
                 {
                   frmSetup cfg = new frmSetup();
-                  if(cfg.ShowDialog(this) !=  DialogResult.OK)
+                  while(cfg.ShowDialog(this) !=  DialogResult.OK)
                     {
                        if(MessageBox.Show("MeterView must be configured before proceeding. Please try again.","MeterView 3",MessageBoxButtons.YesNo,MessageBoxIcon.Exclamation) ==
                             DialogResult.No)
@@ -2245,11 +2245,11 @@ namespace MeterView
                     ContextMenuStrip owner = item.Owner as ContextMenuStrip;
                     if (owner != null)
                     {
-                        controlName = owner.SourceControl.Tag.ToString();
+                        controlName = owner.SourceControl.Name;
                     }
                 }
-                // The last two characters of the source control's Tag rebuild the group box name:
-                // a Tag of "Meter #07" gives "groupbox07".
+                // The last two characters of the source control's Name rebuild the group box name:
+                // a Name of "groupbox07" gives "groupBox07".
                 controlName = "groupBox" +controlName.Substring(controlName.Length-2, 2);
                 enabledToolStripMenuItem.Checked = !enabledToolStripMenuItem.Checked;
                 EnableMeter(controlName, enabledToolStripMenuItem.Checked);
@@ -2933,14 +2933,16 @@ namespace MeterView
 
                             }
                             tw.Close();
-                            loggingTimer.Start();
                         }
                     }
 
-                    //Start the logging timer
                     if (DebugMode)
                     {
                         logFileWriter.Close();
+                    }
+                    //Start the logging timer; in Manual mode only the Log button writes rows.
+                    if (cbInterval.Text != "Manual")
+                    {
                         loggingTimer.Start();
                     }
                 }
@@ -2971,14 +2973,16 @@ namespace MeterView
                     {
                         File.AppendText(TxtLogFileName).Close();
                     }
-
-                    lock (_locker)
+                    else
                     {
-                        // The closing tags end the table and page written when logging started.
-                        using (HtmlTextWriter tw = new HtmlTextWriter(File.AppendText(HtmlLogFileName)))
+                        lock (_locker)
                         {
-                            tw.WriteLine("</table></center></table></body></html>");
-                            tw.Close();
+                            // The closing tags end the table and page written when logging started.
+                            using (HtmlTextWriter tw = new HtmlTextWriter(File.AppendText(HtmlLogFileName)))
+                            {
+                                tw.WriteLine("</table></center></table></body></html>");
+                                tw.Close();
+                            }
                         }
                     }
                 }
@@ -3017,9 +3021,16 @@ namespace MeterView
                 InvokeFromMe p = new InvokeFromMe();
                 p.RaiseMe += loggingTimer_Elapsed;
                 this.loggingState = eLoggingState.eLoggingManual;
-                // Calls the timer handler directly for one snapshot; it runs on the UI thread like
-                // the timer ticks.
-                loggingTimer_Elapsed(new object(), null);
+                // Calls the handler the timer uses directly for one snapshot; it runs on the UI
+                // thread like the timer ticks.
+                if (DebugMode)
+                {
+                    loggingTimerText_Elapsed(new object(), null);
+                }
+                else
+                {
+                    loggingTimer_Elapsed(new object(), null);
+                }
 
                 this.Refresh();
                 MVLogWriter.LogEvent("Manual log invoked.", false);
@@ -3159,7 +3170,7 @@ namespace MeterView
             
             lblDisplay[index] = new Label();
             lblDisplay[index].Location = new System.Drawing.Point(40, 29);
-            lblDisplay[index].Size = new System.Drawing.Size(81, 23);
+            lblDisplay[index].AutoSize = true; //gets the text to fit the size of the current font.
             lblDisplay[index].Font = new Font("7 Segment", 18F, FontStyle.Regular);
             lblDisplay[index].ForeColor = System.Drawing.Color.Red;
             lblDisplay[index].Text = "----";
@@ -3451,7 +3462,11 @@ namespace MeterView
 					// Settings are read back from the controls, so the on-screen state is what
 					// persists.
 					cs.settings.ShowDisplayUnits = GetShowDisplayUnits(i) ? "True" : "False";
-					cs.settings.Tag = GetTag(i);
+					// A hidden tag leaves the box title blank, so only a shown tag is read back.
+					if (string.Equals(cs.settings.ShowTag, "True", StringComparison.CurrentCultureIgnoreCase))
+					{
+						cs.settings.Tag = GetTag(i);
+					}
 					cs.settings.ForeColor = GetLabelDisplay(i);
 					cs.settings.DisplayUnits = GetEngUnits(i);
 					// In the 100-meter layout every enabled meter is saved with relays shown,
@@ -3474,7 +3489,7 @@ namespace MeterView
 
 			Properties.Settings.Default.Save();
 
-            this.MVLogWriter.LogEvent("Program closing.", false);
+            this.MVLogWriter.LogEvent("Program closing.", true);
 
 		}
 

@@ -16,6 +16,8 @@ namespace MeterView.Tests
     public sealed class App : IDisposable
     {
         private static AppDomain domain;
+        /// <summary>How often frmSetup was shown at the first start (in the program's domain).</summary>
+        public static int SetupsShown;
         private readonly Thread thread;
 
         public App()
@@ -33,8 +35,9 @@ namespace MeterView.Tests
         }
 
         /// <summary>
-        /// First start: nothing saved, so frmSetup asks for the number of meters (10 is
-        /// chosen); meter 0 is enabled by default, meter 1 is enabled at the absent address 01.
+        /// First start: nothing saved, so frmSetup asks for the number of meters: it is cancelled,
+        /// "Please try again" is answered Yes, and the second time 10 is chosen; meter 0 is enabled
+        /// by default, meter 1 is enabled at the absent address 01.
         /// </summary>
         private static void Prepare()
         {
@@ -46,8 +49,17 @@ namespace MeterView.Tests
                 cs.settings.Enabled = i < 2;
                 cs.Save(i);
             }
-            Ui.Closer = new DialogCloser(DialogResult.OK, "frmSetup");
-            Ui.Closer.Prepare = f => { if (f is frmSetup) ((ComboBox)f.Controls.Find("cbMeters", true)[0]).SelectedItem = "10"; };
+            Ui.Closer = new DialogCloser(DialogResult.Cancel, "frmSetup");
+            Ui.Closer.Prepare = f =>
+            {
+                if (f is frmSetup && ++SetupsShown == 2)
+                {
+                    ((ComboBox)f.Controls.Find("cbMeters", true)[0]).SelectedItem = "10";
+                    Ui.Closer.Answer = DialogResult.OK;
+                }
+                else if (SetupsShown == 1)
+                    Ui.Closer.Answer = f is frmSetup ? DialogResult.Cancel : DialogResult.Yes;
+            };
         }
 
         /// <summary>

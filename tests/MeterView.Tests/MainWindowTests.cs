@@ -13,7 +13,7 @@ namespace MeterView.Tests
 {
     /// <summary>
     /// The main window as the program runs it: meter 0 at address 00 answers, meter 1 at 01 does
-    /// not; meters 2-5 belong to MeterConfigTests, meter 6 is borrowed here and left disabled.
+    /// not; meters 2-5 belong to MeterConfigTests, meters 6 and 7 are borrowed here and left disabled.
     /// </summary>
     [Collection("App")]
     public class MainWindowTests
@@ -25,7 +25,8 @@ namespace MeterView.Tests
         {
             App.Run(() =>
             {
-                Assert.True(Ui.Closer.Saw("frmSetup") || Properties.Settings.Default.Configured);
+                Assert.Equal(2, App.SetupsShown);
+                Assert.True(Properties.Settings.Default.Configured);
                 Assert.Equal(10, Properties.Settings.Default.TotalMeters);
                 Assert.Equal(10, Ui.Main.TotalMeters);
             });
@@ -63,6 +64,20 @@ namespace MeterView.Tests
                 Assert.Equal("01", f.configArray[1].settings.MeterAddress);
                 Assert.True(f.CommStarted);
                 Assert.Equal("MeterView 3.3 - Communication Started", Ui.On(f, x => x.Text));
+
+                // A saved port that is gone: the scan finds the meter on a listed port and saves it.
+                Ui.On(f, x => x.StopComm());
+                Thread.Sleep(3000);
+                try
+                {
+                    Properties.Settings.Default.PortName = "COM3";
+                    Assert.Equal("COM1", f.TelnodorComm.DetectAvailablePort());
+                    Assert.Equal("COM1", Properties.Settings.Default.PortName);
+                }
+                finally
+                {
+                    Ui.On(f, x => x.StartComm());
+                }
             });
         }
 
@@ -208,7 +223,7 @@ namespace MeterView.Tests
 
                 Answer(DialogResult.OK, "frmCustomize", d =>
                 {
-                    d.Controls.Find("txtTag", true)[0].Text = "Tank 06";
+                    d.Controls.Find("txtTag", true)[0].Text = "Boiler";
                     d.Controls.Find("txtDisplayUnits", true)[0].Text = "bar";
                     ((CheckBox)d.Controls.Find("chkShowDisplayUnits", true)[0]).Checked = true;
                     d.Controls.Find("cbForeColor", true)[0].Text = "Yellow";
@@ -216,7 +231,7 @@ namespace MeterView.Tests
                     d.Controls.Find("cbRelay1OnColor", true)[0].Text = "Orange";
                 });
                 MeterMenu(6, "customizeToolStripMenuItem");
-                Ui.WaitFor(() => Ui.Get<GroupBox[]>(f, "groupBox")[6].Text == "Tank 06", 5000);
+                Ui.WaitFor(() => Ui.Get<GroupBox[]>(f, "groupBox")[6].Text == "Boiler", 5000);
                 Assert.Equal(Color.Yellow, display.ForeColor);
                 Assert.Equal("bar", Ui.Get<Label[]>(f, "lblEngUnits")[6].Text);
                 Assert.True(Ui.Get<Label[]>(f, "lblEngUnits")[6].Visible);
@@ -227,6 +242,11 @@ namespace MeterView.Tests
                 MeterMenu(6, "enabledToolStripMenuItem");
                 Ui.WaitFor(() => !f.configArray[6].settings.Enabled && display.Text == "", 5000);
                 Assert.Equal(2, f.TotalEnabledMeters);
+                // Enabled again, the box's Tag is the user's tag; Enabled still finds the meter.
+                MeterMenu(6, "enabledToolStripMenuItem");
+                Ui.WaitFor(() => f.configArray[6].settings.Enabled, 5000);
+                MeterMenu(6, "enabledToolStripMenuItem");
+                Ui.WaitFor(() => !f.configArray[6].settings.Enabled && display.Text == "", 5000);
                 Ui.On(f, x =>
                 {
                     x.configArray[6].settings.MeterAddress = "06";
@@ -271,6 +291,8 @@ namespace MeterView.Tests
                 Click("btnStartLog");
                 Ui.WaitFor(() => pause.Text == "&Log", 5000);
                 Assert.Contains("manual logging", Ui.On(f, x => File.ReadAllText(file)));
+                Thread.Sleep(2500);
+                Assert.Equal(2, rows());
                 Click("btnPauseLog");
                 Ui.WaitFor(() => rows() == 4, 3000);
                 Click("btnStartLog");
@@ -308,9 +330,21 @@ namespace MeterView.Tests
                     Ui.WaitFor(() => Ui.On(f, x => File.ReadAllLines(file).Length) >= 2, 5000);
                     Ui.Call(debug, "btnStartLog_Click", start, EventArgs.Empty);
                     Assert.Equal("&Start", start.Text);
-                    foreach (string line in Ui.On(f, x => File.ReadAllLines(file)))
+                    Assert.DoesNotContain("btnStartLog_Click", Ui.On(f, x => File.ReadAllText(MVLogger.LogFileName)));
+                    string first = file;
+
+                    // Manual: no timer, and Log writes the text log's line.
+                    file = file.Replace(".txt", "-manual.txt");
+                    Ui.On(f, x => Ui.Get<ComboBox>(debug, "cbInterval").Text = "Manual");
+                    Ui.Call(debug, "btnStartLog_Click", start, EventArgs.Empty);
+                    Thread.Sleep(2500);
+                    Assert.Single(Ui.On(f, x => File.ReadAllLines(file)));
+                    Ui.Post(debug, "btnPauseLog_Click", start, EventArgs.Empty);
+                    Ui.WaitFor(() => Ui.On(f, x => File.ReadAllLines(file).Length) == 2, 3000);
+                    Ui.Call(debug, "btnStartLog_Click", start, EventArgs.Empty);
+                    foreach (string line in Ui.On(f, x => File.ReadAllLines(first).Concat(File.ReadAllLines(file))))
                         Assert.Matches(@"^\d\d/\d\d/\d\d \d+:\d\d:\d\d\t[^\t]*\t[^\t]*\t$", line);
-                    Assert.False(File.Exists(Path.ChangeExtension(file, ".htm")));
+                    Assert.False(File.Exists(Path.ChangeExtension(first, ".htm")));
                 }
                 finally
                 {
@@ -394,9 +428,22 @@ namespace MeterView.Tests
                 Assert.True(Ui.Closer.Saw("Are you sure you want to exit?"));
                 Assert.True(f.CommStarted);
 
+                // Meter 7's tag hidden as Customize hides it; a short session's log (emptied here).
+                Ui.On(f, x =>
+                {
+                    x.configArray[7].settings.Tag = "Tank A";
+                    x.configArray[7].settings.ShowTag = "False";
+                    x.ShowTag(7, false, "Tank A");
+                });
+                string log = File.ReadAllText(MVLogger.LogFileName);
+                File.WriteAllText(MVLogger.LogFileName, "");
                 Ui.Closer.Answer = DialogResult.Yes;
                 FormClosingEventArgs yes = new FormClosingEventArgs(CloseReason.UserClosing, false);
                 Ui.Call(f, "frmSingle_FormClosing", f, yes);
+                string session = File.ReadAllText(MVLogger.LogFileName);
+                File.WriteAllText(MVLogger.LogFileName, log + session);
+                Assert.Contains("\tProgram closing.", session);
+                Assert.Equal("Tank A", ConfigSettings.ReadConfigSettingsFile(7).settings.Tag);
                 Assert.False(yes.Cancel);
                 Assert.False(f.CommStarted);
                 Settings saved = ConfigSettings.ReadConfigSettingsFile(0).settings;

@@ -146,11 +146,16 @@ namespace MeterView.Tests
             });
             string[] written = fields.Select(x => Value(form, x)).ToArray();
             Ui.Closer.Answer = DialogResult.Yes;
-            Ui.Call(form, "btnWriteToMeter_Click", null, EventArgs.Empty);
-            Assert.True(Ui.Closer.Saw("Settings successfully written to the meter."), "upload did not finish");
-            Ui.Call(form, "btnReadMeter_Click", null, EventArgs.Empty);
-            Assert.True(Ui.Closer.Saw("Settings download complete."));
-            Assert.Equal(fields.Select((x, i) => x + "=" + written[i]), fields.Select(x => x + "=" + Value(form, x)));
+            // The second pass writes back, unchanged, what the first one read.
+            for (int pass = 0; pass < 2; pass++)
+            {
+                lock (Ui.Closer.Seen) Ui.Closer.Seen.Clear();
+                Ui.Call(form, "btnWriteToMeter_Click", null, EventArgs.Empty);
+                Assert.True(Ui.Closer.Saw("Settings successfully written to the meter."), "upload did not finish");
+                Ui.Call(form, "btnReadMeter_Click", null, EventArgs.Empty);
+                Assert.True(Ui.Closer.Saw("Settings download complete."));
+                Assert.Equal(fields.Select((x, i) => x + "=" + written[i]), fields.Select(x => x + "=" + Value(form, x)));
+            }
             Config file = ConfigSettings.ReadConfigSettingsFile(slot).config;
             Assert.Equal(new[] { Text(form, "txtRA1SetPoint"), Text(form, "txtFilter"), dimming }, new[] { file.Relay1SetPoint, file.Filter, file.DisplayDimming });
             });
@@ -261,7 +266,7 @@ namespace MeterView.Tests
                         "txtRA1OffDelay", "-1", "refused -1", "txtRA1OffDelay", "0", "accepted 0", "txtRA2Delay", "x", "refused x", "txtRA2Delay", "3", "accepted 3",
                         "txtRA2OffDelay", "200", "refused 200", "txtRA2OffDelay", "4", "accepted 4",
                         "txtFilter", "1", "refused 1", "txtFilter", "200", "refused 200", "txtFilter", "0", "accepted 0", "txtFilter", "2", "accepted 2",
-                        "txtBypass", "0.1", "refused 0.1", "txtBypass", "100", "refused 100", "txtBypass", "0.2", "accepted 0.2",
+                        "txtBypass", "0.1", "refused 0.1", "txtBypass", "100", "refused 100", "txtBypass", "0.2", "accepted 0.2", "txtBypass", "99.9", "accepted 99.9",
                         "txtTransDelay", "200", "refused 200", "txtTransDelay", "10", "accepted 10",
                         "txtAdjust", "20", "refused 20", "txtAdjust", "a", "refused a", "txtAdjust", "-19.9", "accepted -19.9",
                         "txtCutoff", "-1", "refused 0", "txtCutoff", "100", "refused 99.99", "txtCutoff", "x", "refused x", "txtCutoff", "1.5", "accepted 1.50",
