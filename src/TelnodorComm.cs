@@ -916,11 +916,6 @@ namespace MeterView
         }
 
         /// <summary>
-        /// Replaces the packet object instead of only clearing it. Anything still holding the old
-        /// instance, such as an entry queued by GetMeterReading, no longer changes when the next
-        /// reply arrives. The old instance keeps its handler subscription.
-        /// </summary>
-        /// <summary>
         /// The decimal point lists' item for a count of decimals read from the meter: "1 Decimal"
         /// to "3 Decimal", any other count "None".
         /// </summary>
@@ -929,6 +924,11 @@ namespace MeterView
             return decimals == "1" || decimals == "2" || decimals == "3" ? decimals + " Decimal" : "None";
         }
 
+        /// <summary>
+        /// Replaces the packet object instead of only clearing it. Anything still holding the old
+        /// instance, such as an entry queued by GetMeterReading, no longer changes when the next
+        /// reply arrives. The old instance keeps its handler subscription.
+        /// </summary>
         public void ResetPacket()
         {
             receivedPacket.Clear();
@@ -2579,39 +2579,8 @@ namespace MeterView
                     // Decimal counts other than 1, 2 or 3, including 0, are stored as "None".
                     // These values choose the formats for current and voltage displays at the end
                     // of this method.
-                    if (currDecimalPoints == "1")
-                    {
-                        config.DecimalPointI = "1 Decimal";
-                    }
-                    else if (currDecimalPoints == "2")
-                    {
-                        config.DecimalPointI = "2 Decimal";
-                    }
-                    else if (currDecimalPoints == "3")
-                    {
-                        config.DecimalPointI = "3 Decimal";
-                    }
-                    else
-                    {
-                        config.DecimalPointI = "None";
-                    }
-
-                    if (voltDecimalPoints == "1")
-                    {
-                        config.DecimalPointV = "1 Decimal";
-                    }
-                    else if (voltDecimalPoints == "2")
-                    {
-                        config.DecimalPointV = "2 Decimal";
-                    }
-                    else if (voltDecimalPoints == "3")
-                    {
-                        config.DecimalPointV = "3 Decimal";
-                    }
-                    else
-                    {
-                        config.DecimalPointV = "None";
-                    }
+                    config.DecimalPointI = DecimalPointItem(currDecimalPoints);
+                    config.DecimalPointV = DecimalPointItem(voltDecimalPoints);
                 }
 
                 frmProgress.CompleteStep(1);
