@@ -12,7 +12,7 @@ namespace MeterView.Tests
             string message = "test event " + Guid.NewGuid();
             MVLogger.Instance.LogEvent(message, true);
             Assert.EndsWith("eventlog.dat", MVLogger.LogFileName);
-            Assert.Contains("\t" + message, File.ReadAllText(MVLogger.LogFileName));
+            Assert.Contains("\t" + message, Ui.Retry(() => File.ReadAllText(MVLogger.LogFileName)));
         }
 
         [Fact]

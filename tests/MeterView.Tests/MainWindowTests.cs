@@ -330,7 +330,7 @@ namespace MeterView.Tests
                     Ui.WaitFor(() => Ui.On(f, x => File.ReadAllLines(file).Length) >= 2, 5000);
                     Ui.Call(debug, "btnStartLog_Click", start, EventArgs.Empty);
                     Assert.Equal("&Start", start.Text);
-                    Assert.DoesNotContain("btnStartLog_Click", Ui.On(f, x => File.ReadAllText(MVLogger.LogFileName)));
+                    Assert.DoesNotContain("btnStartLog_Click", Ui.Retry(() => File.ReadAllText(MVLogger.LogFileName)));
                     string first = file;
 
                     // Manual: no timer, and Log writes the text log's line.
@@ -435,13 +435,11 @@ namespace MeterView.Tests
                     x.configArray[7].settings.ShowTag = "False";
                     x.ShowTag(7, false, "Tank A");
                 });
-                string log = File.ReadAllText(MVLogger.LogFileName);
-                File.WriteAllText(MVLogger.LogFileName, "");
+                string log = Ui.Retry(() => { string text = File.ReadAllText(MVLogger.LogFileName); File.WriteAllText(MVLogger.LogFileName, ""); return text; });
                 Ui.Closer.Answer = DialogResult.Yes;
                 FormClosingEventArgs yes = new FormClosingEventArgs(CloseReason.UserClosing, false);
                 Ui.Call(f, "frmSingle_FormClosing", f, yes);
-                string session = File.ReadAllText(MVLogger.LogFileName);
-                File.WriteAllText(MVLogger.LogFileName, log + session);
+                string session = Ui.Retry(() => { string text = File.ReadAllText(MVLogger.LogFileName); File.WriteAllText(MVLogger.LogFileName, log + text); return text; });
                 Assert.Contains("\tProgram closing.", session);
                 Assert.Equal("Tank A", ConfigSettings.ReadConfigSettingsFile(7).settings.Tag);
                 Assert.False(yes.Cancel);

@@ -68,14 +68,33 @@ namespace MeterView.Tests
             All(dialog).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
         }
 
+        /// <summary>
+        /// Waits until the condition holds. A condition that throws, as a read of a file that the
+        /// program is writing at that moment does, is not met yet; a timeout carries the last error.
+        /// </summary>
         public static void WaitFor(Func<bool> condition, int ms = 15000)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
+            for (Exception last = null; ; Thread.Sleep(100))
             {
-                if (watch.ElapsedMilliseconds > ms) throw new TimeoutException("condition not met in " + ms + " ms; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)));
-                Thread.Sleep(100);
+                try
+                {
+                    if (condition()) return;
+                }
+                catch (Exception e)
+                {
+                    last = e;
+                }
+                if (watch.ElapsedMilliseconds > ms) throw new TimeoutException("condition not met in " + ms + " ms; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)), last);
             }
+        }
+
+        /// <summary>Reads (or rewrites) a file that the program may be writing at that moment, trying again as WaitFor does.</summary>
+        public static T Retry<T>(Func<T> io, int ms = 5000)
+        {
+            T result = default(T);
+            WaitFor(() => { result = io(); return true; }, ms);
+            return result;
         }
     }
 }
