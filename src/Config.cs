@@ -1,5 +1,6 @@
 using StringExtensions;
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Runtime.Serialization;
@@ -106,8 +107,7 @@ namespace MeterView
 
         /// <summary>
         /// The deserializer skips this constructor, so a field missing from a loaded JSON file
-        /// stays null. PrintSettingsToFile calls methods on some fields, such as TemperatureSensor
-        /// and Relay1FailSafe, and would throw on null.
+        /// stays null. PrintSettingsToFile prints such a field empty, and a null fail-safe as Off.
         /// </summary>
         public Config()
         {
@@ -254,7 +254,7 @@ namespace MeterView
                 writer.Write("<li>Temperature sensor: ");
                 // The degree sign is stripped only from the printed sensor name; the stored value
                 // keeps it.
-                string sSensor = this.TemperatureSensor.Replace("°", "");
+                string sSensor = (this.TemperatureSensor ?? "").Replace("°", "");
                 writer.WriteLine(sSensor);
                 writer.WriteLine("</li>");
                 writer.WriteLine("</ul>");
@@ -308,7 +308,7 @@ namespace MeterView
                 writer.Write("<li>Fail-safe : ");
                 // The fail-safe text is compared ignoring case, but Locked and OutputOption below
                 // need an exact "True" or "Installed".
-                if (this.Relay1FailSafe.Equals("True", StringComparison.CurrentCultureIgnoreCase)) writer.Write("On");
+                if ("True".Equals(this.Relay1FailSafe, StringComparison.CurrentCultureIgnoreCase)) writer.Write("On");
                 else writer.Write("Off");
                 writer.WriteLine("</li>");
                 writer.Write("<li>Set point : ");
@@ -331,7 +331,7 @@ namespace MeterView
                 writer.Write(this.Relay2Mode);
                 writer.WriteLine("</li>");
                 writer.Write("<li>Fail-safe : ");
-                if (this.Relay2FailSafe.Equals("True", StringComparison.CurrentCultureIgnoreCase)) writer.Write("On");
+                if ("True".Equals(this.Relay2FailSafe, StringComparison.CurrentCultureIgnoreCase)) writer.Write("On");
                 else writer.Write("Off");
                 writer.WriteLine("</li>");
                 writer.Write("<li>Set point : ");
@@ -389,10 +389,9 @@ namespace MeterView
                 writer.WriteLine("<ul style=\"list-style:none\">");
                 writer.WriteLine("<h3>Analog Output Option</h3>");
                 writer.Write("<li>Option: ");
-                // Convert.ToSingle uses the current culture, so a version such as "2.5" is read
-                // differently where the comma is the decimal separator, and text that is not a
-                // number throws FormatException here.
-                if (Convert.ToSingle(MeterView.Properties.Settings.Default.FirmwareVersion) >= 2.5)
+                // The version is read with the invariant culture, so "2.5" is 2.5 whatever the
+                // decimal separator; text that is not a number throws FormatException here.
+                if (Convert.ToSingle(MeterView.Properties.Settings.Default.FirmwareVersion, CultureInfo.InvariantCulture) >= 2.5)
                 {
                     if (this.OutputOption == "Installed") writer.Write("Installed");
                     else writer.Write("Not installed");

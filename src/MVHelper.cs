@@ -86,8 +86,8 @@ namespace MeterView
         {
             string StrTmp = "";
 
-            if (strHex.Length > (strHex.IndexOf("03") + 2))
-            { strHex.Remove(strHex.IndexOf("03") + 2, strHex.Length - strHex.IndexOf("03") - 2); }
+            if (strHex.IndexOf("03") >= 0 && strHex.Length > (strHex.IndexOf("03") + 2))
+            { strHex = strHex.Remove(strHex.IndexOf("03") + 2, strHex.Length - strHex.IndexOf("03") - 2); }
 
             foreach (var item in strHex.Split(' '))
             {
@@ -495,6 +495,7 @@ namespace MeterView
             // the event; a null field means no subscribers.
             var mInfo = onMe.GetType().GetField(invokeMe, BindingFlags.NonPublic | BindingFlags.Instance);
             var mValue = (MulticastDelegate)mInfo.GetValue(onMe);
+            if (mValue == null) return;
             Delegate[] dReceivers = mValue.GetInvocationList();
             // Each subscriber is called directly through reflection, bypassing the event's own
             // raise logic.
@@ -515,8 +516,8 @@ namespace MeterView
 
             bool returnValue = false;
             // The presence of a point decides the parser, so "1.5" is checked as a double and "15"
-            // must fit in an int.
-            if (value.Contains(".") == true)
+            // must fit in an int; with enforceInteger both must fit in an int.
+            if (enforceInteger == false && value.Contains(".") == true)
             {
                 double dblValue;
                 if (double.TryParse(value, out dblValue) == false)

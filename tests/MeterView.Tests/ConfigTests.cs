@@ -47,6 +47,11 @@ namespace MeterView.Tests
             Assert.Contains("<li>Password: xxxx</li>", html);
             Assert.Contains("<li>Option: Installed</li>", html);
             Assert.Contains("<li>Meter address: 07</li>", html);
+
+            // An older file without the sensor and fail-safe fields prints them empty and Off.
+            File.WriteAllText(file, "{\"AnalogOutDisplay1\":\"0.00\"}");
+            Config.LoadFile(file).PrintSettingsToFile(file, 7, "07");
+            Assert.Contains("<li>Fail-safe : Off</li>", File.ReadAllText(file));
         }
 
         [Fact]

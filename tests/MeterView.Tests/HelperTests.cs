@@ -22,6 +22,7 @@ namespace MeterView.Tests
             Assert.Equal("00011010", MVHelper.Hex2Bin("1A"));
             Assert.Equal("11A4", MVHelper.Bin2Hex("0001000110100100"));
             Assert.Equal("F0\"SFT031\"", MVHelper.Hex2DecString("46 30 22 53 46 54 30 33 31 22 "));
+            Assert.Equal("F0\u0003", MVHelper.Hex2DecString("46 30 03 41 42 "));
             Assert.Equal(new byte[] { 0x01, 0xA3 }, MVHelper.StringToByteArray("01A3"));
         }
 
@@ -32,6 +33,20 @@ namespace MeterView.Tests
             Assert.Equal("43C80000", MVHelper.FloatToHex(400f));
             Assert.Equal(-2.5f, MVHelper.HexToFloat(MVHelper.FloatToHex(-2.5f)));
             Assert.Throws<FormatException>(() => MVHelper.HexToFloat("3F8"));
+        }
+
+        [Fact]
+        public void IsNumericTakesAPointOnlyWhereIntegersAreNotEnforced()
+        {
+            Assert.True(MVHelper.IsNumeric("1.5"));
+            Assert.False(MVHelper.IsNumeric("1.5", true));
+            Assert.True(MVHelper.IsNumeric("15", true));
+        }
+
+        [Fact]
+        public void FireEventWithoutSubscribersDoesNothing()
+        {
+            MVHelper.FireEvent(new InvokeFromMe(), "RaiseMe", null, null);
         }
 
         [Fact]
