@@ -180,7 +180,7 @@ namespace MeterView
         private string[] RelaysStatus { get; set; }
 
         /// <summary>
-        /// Error counter, increments when the value returned by a meter is Err.
+        /// Error counter, increments when the value returned by a meter cannot be parsed.
         /// </summary>
         public int ErrorCount { get; set; }
 
@@ -1510,6 +1510,7 @@ namespace MeterView
                     && CommStarted)
                 {
                     status = status.Substring(0, status.Length - 1) + Math.Abs(Convert.ToInt32(status.Substring(status.Length - 1, 1)) - 1);
+                    bit3 = status.Substring(3, 1);
                 }
                 
                 #region check first time
@@ -1546,6 +1547,7 @@ namespace MeterView
                 {
                     //flip the value
                     status = status.Substring(0, status.Length - 2) + Math.Abs(Convert.ToInt32(status.Substring(status.Length - 2, 1)) - 1) + status.Substring(3, 1);
+                    bit2 = status.Substring(2, 1);
                 }
                 
                 #region first time
@@ -1594,8 +1596,6 @@ namespace MeterView
 
         private void UpdateMeterDisplay(int meterId, string msg)
         {
-            this.ErrorCount = 0; //reset the error count since new status came in.
-
             if (msg == "Err")
             {
                 this.MVLogWriter.LogEvent("Error packet recieved for display update.", false);
@@ -1665,6 +1665,7 @@ namespace MeterView
                 style = NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowExponent;
                 if (Double.TryParse(displayString, style, CultureInfo.InvariantCulture, out value))
                 {
+                    this.ErrorCount = 0; //reset the error count since a reading came in.
                     // Only these two input types take relay bits from the reply. Other types show
                     // the value with at most one decimal and leave the stored relay status alone.
                     if (cs.config.InputType == "4 to 20 mA" || cs.config.InputType == "0 to 10 V")
@@ -1743,7 +1744,7 @@ namespace MeterView
                         {
                             if (displayString.IndexOf(".") > -1)  //decimal values in the display.
                             {
-                                if (value > 100)
+                                if (value < 100)
                                 {                                    
                                     switch (cs.config.DecimalPoint)
                                     {
@@ -1831,7 +1832,7 @@ namespace MeterView
                         ErrorCount = 0;
                     }
                     UpdateRelays(meterId, "0", true);
-                    if (ErrorCount > 2)
+                    if (++ErrorCount > 2)
                     {
                         UpdateDisplay("Err", meterId);
                         string strInfo;
@@ -1971,7 +1972,8 @@ namespace MeterView
                                         MVLogWriter.LogEvent("Meter with address " + rxPacket.address + " is no longer valid. Discarding data packet.", false);
                                         return;
                                     }
-                                    UpdateStatusStripAddress(rxPacket.address);
+                                    string address = rxPacket.address;
+                                    BeginInvoke((MethodInvoker)(() => UpdateStatusStripAddress(address)));
                                     if (dataReceived == "Err") //returned errpacket
                                     {
                                         // The single & means the count rises on every Err packet,
@@ -2086,7 +2088,12 @@ namespace MeterView
         /// <param name="e"></param>
         private void logAnimationTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            Image shown = tsStatusLogging.Image;
             tsStatusLogging.Image = logImages[logImageOffset++].ToBitmap();
+            if (shown != null)
+            {
+                shown.Dispose();
+            }
             tsStatusLogging.Text = "Logging started.";
             // The offset stays in 0 to 3, so frame 4, the stop image, never shows during the
             // animation.
@@ -3482,7 +3489,7 @@ namespace MeterView
 				}
 				catch (Exception ex)
 				{
-                    string err = "Exception caught in SaveMeterSettings: " + ex.InnerException.ToString();
+                    string err = "Exception caught in SaveMeterSettings: " + ex.ToString();
 					this.MVLogWriter.LogEvent(err, false);
 				}
 			}

@@ -480,6 +480,7 @@ namespace MeterView.Tests
             {
                 Config c = f.configArray[1].config;
                 Assert.Equal("12.34", Display(f, 1, "103+0012.3400"));
+                Assert.Equal("12.34", Display(f, 1, "10300012.3400"));
                 Assert.Equal("-5.67", Display(f, 1, "101-0005.6700"));
                 Assert.Equal("123.5", Display(f, 1, "103+0123.4560"));
                 Assert.Equal("  12", Display(f, 1, "103+000001200"));
@@ -514,6 +515,12 @@ namespace MeterView.Tests
                     Assert.Equal(new[] { "1", "0" }, new[] { f.meterList[1].Relay1Status, f.meterList[1].Relay2Status });
                     Display(f, 1, "102+0001.0000");
                     Assert.Equal(new object[] { "High", Color.Orange, "Off", Color.Lime }, new object[] { r1.Text, r1.BackColor, r2.Text, r2.BackColor });
+                    // Fail-safe relays show the flipped bits.
+                    f.configArray[1].config.Relay1FailSafe = f.configArray[1].config.Relay2FailSafe = "True";
+                    Display(f, 1, "102+0001.0000");
+                    Assert.Equal(new object[] { "Off", Color.Lime, "On", Color.Red }, new object[] { r1.Text, r1.BackColor, r2.Text, r2.BackColor });
+                    f.configArray[1].config.Relay1FailSafe = f.configArray[1].config.Relay2FailSafe = "False";
+                    Display(f, 1, "102+0001.0000");
                     Ui.Call(f, "UpdateRelays", 1, "3", true);
                     Assert.Equal(new object[] { "High", Color.Orange }, new object[] { r1.Text, r1.BackColor });
                     s.Relay1OnColor = "Red";
