@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
@@ -213,9 +214,9 @@ namespace MeterView
           break;
         case 3:
           tabControl1.Controls.Remove((Control) tabPage2);
-          // FirmwareVersion is parsed with the current culture. A value that does not parse as a
-          // number throws here, and the exception reaches the caller.
-          if (Convert.ToDouble(FirmwareVersion) >= 3.3 && (ProductId == "SFT031" || ProductId == "SFT077"))
+          // A FirmwareVersion that does not parse as a number throws here, and the exception
+          // reaches the caller.
+          if (Convert.ToDouble(FirmwareVersion, CultureInfo.InvariantCulture) >= 3.3 && (ProductId == "SFT031" || ProductId == "SFT077"))
           {
             cbDecimalRT.Enabled = true;
           }
@@ -527,29 +528,29 @@ namespace MeterView
       {
         if (value.IndexOf(".") == 0)
         {
-          formattedValue = $"{Convert.ToInt32(value):####.}";
+          formattedValue = Decimal.Round(Convert.ToDecimal(value), 3, MidpointRounding.AwayFromZero).ToString();
         }
         else if (value.IndexOf(".") == 1)
         {
-          formattedValue = Decimal.Round(Convert.ToDecimal(value), 3).ToString();
+          formattedValue = Decimal.Round(Convert.ToDecimal(value), 3, MidpointRounding.AwayFromZero).ToString();
         }
         else if (value.IndexOf(".") == 2)
         {
-          formattedValue = Decimal.Round(Convert.ToDecimal(value), 2).ToString();
+          formattedValue = Decimal.Round(Convert.ToDecimal(value), 2, MidpointRounding.AwayFromZero).ToString();
         }
         else if (value.IndexOf(".") == 3)
         {
-          formattedValue = Decimal.Round(Convert.ToDecimal(value), 1).ToString();
+          formattedValue = Decimal.Round(Convert.ToDecimal(value), 1, MidpointRounding.AwayFromZero).ToString();
         }
         else
         {
-          formattedValue = $"{Convert.ToInt32(value):####.}";
+          formattedValue = Decimal.Round(Convert.ToDecimal(value), 0, MidpointRounding.AwayFromZero).ToString();
         }
       }
       else
       {
         // Values without a point are parsed as integers and formatted without decimals.
-        formattedValue = $"{Convert.ToInt32(value):####.}";
+        formattedValue = $"{Convert.ToInt32(value):0}";
       }
     }
 
@@ -691,7 +692,7 @@ namespace MeterView
       }
       // RS422 stays visible whenever it is checked, so an enabled setting is never hidden. On
       // firmware below 3.3 it is always visible.
-      if (cbRS422.Checked || Convert.ToDouble(FirmwareVersion) < 3.3)
+      if (cbRS422.Checked || Convert.ToDouble(FirmwareVersion, CultureInfo.InvariantCulture) < 3.3)
       {
         cbRS422.Visible = true;
       }
@@ -701,7 +702,7 @@ namespace MeterView
       }
       // Cutoff is supported only from firmware 2.5. Older firmware shows a placeholder and
       // disables the field.
-      if (Convert.ToSingle(FirmwareVersion) >= 2.5)
+      if (Convert.ToSingle(FirmwareVersion, CultureInfo.InvariantCulture) >= 2.5)
       {
         txtCutoff.Text = config.Cutoff;
       }
@@ -712,7 +713,7 @@ namespace MeterView
       }
       // Firmware below 2.5 forces brightness "2", which is index 1. This also changes the passed
       // config, not only the form.
-      if (Convert.ToSingle(FirmwareVersion) < 2.5)
+      if (Convert.ToSingle(FirmwareVersion, CultureInfo.InvariantCulture) < 2.5)
       {
         config.DisplayDimming = "2";
       }
@@ -758,7 +759,7 @@ namespace MeterView
       }
       // This block comes after the analog output block so that old firmware always ends with the
       // outputs disabled, whatever the record says.
-      if (!(Convert.ToSingle(FirmwareVersion) >= 2.5))
+      if (!(Convert.ToSingle(FirmwareVersion, CultureInfo.InvariantCulture) >= 2.5))
       {
         txtAnalogOutput.Text = "Not installed";
         txtAnalogOutOutput1.Text = "n/a";

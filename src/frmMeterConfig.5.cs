@@ -481,6 +481,7 @@ namespace MeterView
             {
                 e.Cancel = true;
                 MessageBox.Show("Please enter a numeric value.", "MeterView 3.3", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Error);
+                return;
             }
 
             // A selected index outside 0–3, such as -1 when nothing is selected, leaves the text
@@ -488,10 +489,10 @@ namespace MeterView
             switch (cbDecimalI.SelectedIndex)
             {
                 case 0:
-                    if (output <= -1.99)
-                        txtScalingCurrentDisplay1.Text = "-1.99";
-                    else if (output >= 9.99)
-                        txtScalingCurrentDisplay1.Text = "9.99";
+                    if (output <= -1.999)
+                        txtScalingCurrentDisplay1.Text = "-1.999";
+                    else if (output >= 9.999)
+                        txtScalingCurrentDisplay1.Text = "9.999";
                     else
                         txtScalingCurrentDisplay1.Text = output.ToString("F3");
                     break;
@@ -535,15 +536,16 @@ namespace MeterView
             {
                 e.Cancel = true;
                 MessageBox.Show("Please enter a numeric value.", "MeterView 3.3", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Error);
+                return;
             }
 
             switch (cbDecimalI.SelectedIndex)
             {
                 case 0:
-                    if (output <= -1.99)
-                        txtScalingCurrentDisplay2.Text = "-1.99";
-                    else if (output >= 9.99)
-                        txtScalingCurrentDisplay2.Text = "9.99";
+                    if (output <= -1.999)
+                        txtScalingCurrentDisplay2.Text = "-1.999";
+                    else if (output >= 9.999)
+                        txtScalingCurrentDisplay2.Text = "9.999";
                     else
                         txtScalingCurrentDisplay2.Text = output.ToString("F3");
                     break;
@@ -614,13 +616,14 @@ namespace MeterView
             {
                 e.Cancel = true;
                 MessageBox.Show("Please enter a numeric value.", "MeterView 3.3", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Error);
+                return;
             }
 
             switch (displayDP)
             {
                 case 3:
-                    if (output <= -1.99)
-                        txtScalingVoltageDisplay1.Text = "-1.99";
+                    if (output <= -1.999)
+                        txtScalingVoltageDisplay1.Text = "-1.999";
                     else if (output >= 9.999)
                         txtScalingVoltageDisplay1.Text = "9.999";
                     else
@@ -666,13 +669,14 @@ namespace MeterView
             {
                 e.Cancel = true;
                 MessageBox.Show("Please enter a numeric value.", "MeterView 3.3", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Error);
+                return;
             }
 
             switch (displayDP)
             {
                 case 3:
-                    if (output <= -1.99)
-                        txtScalingVoltageDisplay2.Text = "-1.99";
+                    if (output <= -1.999)
+                        txtScalingVoltageDisplay2.Text = "-1.999";
                     else if (output >= 9.999)
                         txtScalingVoltageDisplay2.Text = "9.999";
                     else
@@ -816,8 +820,8 @@ namespace MeterView
         }
 
         /// <summary>
-        /// Parses as float with the current culture's decimal separator. The bounds are compared as
-        /// double literals.
+        /// Parses as double with the current culture's decimal separator, so 99.9 itself is within
+        /// the bounds.
         /// </summary>
         private void txtBypass_Validating(object sender, CancelEventArgs e)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Web;
 using System.Windows.Forms;
 using System.IO;
@@ -129,11 +130,9 @@ namespace MeterView
         {
             openFileDialog1.FileName = "";
             openFileDialog1.Filter = "HTML file (*.html, *.htm)|*.htm*";
-            // This path is built before the dialog is shown, so it does not hold the chosen file
-            // name.
-            string filePath = openFileDialog1.InitialDirectory + openFileDialog1.FileName;
             string desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
             DialogResult result = openFileDialog1.ShowDialog();
+            string filePath = openFileDialog1.InitialDirectory + openFileDialog1.FileName;
             string strLine = null;
             if (result == DialogResult.Cancel)
                 return;
@@ -264,10 +263,9 @@ namespace MeterView
                 txtRA1OffDelay.Text = StringExtensions.StringExtensions.GetTagValue(strLine, "RELAYOFF1");
                 txtRA2OffDelay.Text = StringExtensions.StringExtensions.GetTagValue(strLine, "RELAYOFF2");
 
-                // Convert.ToSingle parses with the current culture. Output option and function
-                // type are read only for firmware 2.5 or later, and display dimming only for 3 or
-                // later.
-                if (Convert.ToSingle(FirmwareVersion) >= 2.5)
+                // Output option and function type are read only for firmware 2.5 or later, and
+                // display dimming only for 3 or later.
+                if (Convert.ToSingle(FirmwareVersion, CultureInfo.InvariantCulture) >= 2.5)
                 {
                     string outputOpt = StringExtensions.StringExtensions.GetTagValue(strLine, "OUTPUTOPTION");
                     // Every value except "Relays" is treated as having the analog output
@@ -282,7 +280,7 @@ namespace MeterView
                     }
                     else { cbFunctionType.SelectedIndex = 0; }
 
-                    if (Convert.ToSingle(FirmwareVersion) >= 3)
+                    if (Convert.ToSingle(FirmwareVersion, CultureInfo.InvariantCulture) >= 3)
                     {
                         string intensity = StringExtensions.StringExtensions.GetTagValue(strLine, "DISPLAYDIMMING");
                         if (intensity.Equals("Level 1")) { cbIntensity.SelectedIndex = 0; }

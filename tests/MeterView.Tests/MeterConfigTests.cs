@@ -194,6 +194,17 @@ namespace MeterView.Tests
                     Assert.Equal("1.23", Text(form, "txtRA1SetPoint"));
                     Assert.Equal("2.70", Text(form, "txtFirmwareRev").Trim());
                     Assert.Equal("False", ConfigSettings.ReadConfigSettingsFile(4).config.Locked);
+                    // Under a decimal-comma culture firmware 2.70 is still below 3.3, so RS422 stays offered.
+                    Assert.True(Ui.On(form, f =>
+                    {
+                        System.Threading.Thread ui = System.Threading.Thread.CurrentThread;
+                        CultureInfo culture = ui.CurrentCulture;
+                        Config config = Ui.Get<ConfigSettings>(f, "saved").config;
+                        f.tabControl1.SelectedTab = Ui.Get<TabPage>(f, "tabPage4");
+                        ui.CurrentCulture = new CultureInfo("de-DE");
+                        try { f.SyncFormControlsToConfigSettings(config); return Ui.Get<CheckBox>(f, "cbRS422").Visible; }
+                        finally { ui.CurrentCulture = culture; f.SyncFormControlsToConfigSettings(config); }
+                    }));
                 });
             });
         }
@@ -276,15 +287,17 @@ namespace MeterView.Tests
                         "txtSensorBreak", "abc", "refused abc", "txtSensorBreak", "3.5", "accepted 3.50",
                         "txtScalingCurrentInput1", "x", "refused x", "txtScalingCurrentInput1", "4", "accepted 4.00", "txtScalingCurrentInput2", "20", "accepted 20.00",
                         "txtScalingVoltageInput1", "y", "refused y", "txtScalingVoltageInput1", "0", "accepted 0.00", "txtScalingVoltageInput2", "10", "accepted 10.00",
-                        // The display scaling boxes refuse only text that is not a number (and show 0); a number past the range is clamped.
-                        "txtScalingCurrentDisplay1", "x", "refused 0.00", "txtScalingCurrentDisplay1", "150", "accepted 99.99",
-                        "txtScalingCurrentDisplay2", "-30", "accepted -19.99", "txtScalingVoltageDisplay1", "5", "accepted 5.00", "txtScalingVoltageDisplay2", "z", "refused 0.00"
+                        // The display scaling boxes refuse only text that is not a number (and keep it); a number past the range is clamped.
+                        "txtScalingCurrentDisplay1", "x", "refused x", "txtScalingCurrentDisplay1", "150", "accepted 99.99",
+                        "txtScalingCurrentDisplay2", "-30", "accepted -19.99", "txtScalingVoltageDisplay1", "5", "accepted 5.00", "txtScalingVoltageDisplay2", "z", "refused z"
                     };
                     string[] got = new string[cases.Length / 3];
                     for (int i = 0; i < cases.Length; i += 3)
                         got[i / 3] = cases[i] + " " + cases[i + 1] + ": " + Validate(form, cases[i], cases[i + 1]);
                     Assert.Equal(Enumerable.Range(0, got.Length).Select(i => cases[3 * i] + " " + cases[3 * i + 1] + ": " + cases[3 * i + 2]), got);
                     Ui.On(form, f => { Ui.Get<Control>(f, "txtScalingCurrentDisplay1").Text = "4.00"; Ui.Get<Control>(f, "txtScalingVoltageDisplay2").Text = "10.00"; });
+                    // A display value with four digits before its point is rounded to a whole number; zero stays 0.
+                    Assert.Equal(new[] { "1235", "0" }, new[] { "1234.5", "0" }.Select(v => Ui.On(form, f => { string s; f.FormatDisplayValue(v, out s); return s; })));
                 });
             });
         }
