@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO.Ports;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -346,7 +347,14 @@ namespace MeterView
 
                     if (!_serialPort.IsOpen)
                     {
-                        _serialPort.Open();
+                        try
+                        {
+                            _serialPort.Open();
+                        }
+                        catch (Exception)
+                        {
+                            continue;
+                        }
                         _serialPort.DtrEnable = true;
                     }
 
@@ -765,8 +773,8 @@ namespace MeterView
 
         /// <summary>
         /// Stores the firmware version and SFT strings in settings. Each is the six characters
-        /// after the first quote in the decoded reply, or, when the raw reply contains 'x', the
-        /// text from the first 'x' up to but not including the last one. Throws an
+        /// after the first quote in the decoded reply, or, when the raw reply (the decoded one for
+        /// the SFT) contains 'x', the text from the first 'x' up to but not including the last one. Throws an
         /// ApplicationException if no firmware version can be read.
         /// </summary>
         public void DetectFirmwareVersion(string address)
@@ -869,14 +877,12 @@ namespace MeterView
                      if (!string.IsNullOrEmpty(strStatus))
                      {
                          int indxStart;
-                         // Here the first 'x' is found in the decoded string but the last one in
-                         // the raw reply, so the two indexes refer to different strings.
                          indxStart = strStatus.IndexOf('x');
                          if (indxStart != -1)
                          {
                              int indxEnd;
-                             indxEnd = functionStatus.LastIndexOf('x');
-                             fwSFT = functionStatus.Substring(indxStart, indxEnd-indxStart);
+                             indxEnd = strStatus.LastIndexOf('x');
+                             fwSFT = strStatus.Substring(indxStart, indxEnd-indxStart);
                          }
                          else
                          {
@@ -994,7 +1000,7 @@ namespace MeterView
                         if (strStatus.IndexOf("\"") == -1)
                         {
                             // check for no response meter
-                            if (timesTried++ >= 3)
+                            if (++timesTried >= 3)
                             {
                                 //if no response. Abort all operations
                                 MessageBox.Show("Error obtaining meter result. Please verify that the port, address, and Baud rate are correct.");
@@ -1034,17 +1040,18 @@ namespace MeterView
 					{
 						// result was empty, so try again, and bail out if it is empty again.
 						MessageBox.Show("Failure communicating with meter. Please retry again later.", "MeterView 3",MessageBoxButtons.OK, MessageBoxIcon.Error);
+						fProgress.Close();
 						return;
 					}
 
                     strStatus = extractMsg(functionStatus);
 
-                    // Parsed with the current culture, so "2.50 " parses as 2.5 only where '.' is
-                    // the decimal separator. The value alone selects the layout below: 2.3 gives
-                    // 2.5, 2.7 gives 3.0, and 3.1 gives 3.0 plus dimming.
-                    fwVersion = Convert.ToDouble(strStatus.Substring(strStatus.IndexOf("\"")+1, 6));
+                    // Parsed with the invariant culture, so "2.50 " parses as 2.5 on every system.
+                    // The value alone selects the layout below: 2.3 gives 2.5, 2.7 gives 3.0, and
+                    // 3.1 gives 3.0 plus dimming.
+                    fwVersion = Convert.ToDouble(strStatus.Substring(strStatus.IndexOf("\"")+1, 6), CultureInfo.InvariantCulture);
 
-                    Properties.Settings.Default.FirmwareVersion = string.Format("{0:0.00}", fwVersion);
+                    Properties.Settings.Default.FirmwareVersion = string.Format(CultureInfo.InvariantCulture, "{0:0.00}", fwVersion);
 
                     // Clear the receive buffer of this response
                     receivedPacket.Clear();
@@ -1079,21 +1086,22 @@ namespace MeterView
 
                     // The ranges are tested in order, so the third branch in practice covers only
                     // 2.50 to 3.00 inclusive, and 2.00 itself goes to the first branch.
+                    bool downloaded = true;
                     if (fwVersion >= 1 && fwVersion <= 2.0)
                     {
-                        Download_2_0_Settings(address, config, fProgress);
+                        downloaded = Download_2_0_Settings(address, config, fProgress);
                     }
                     else if (fwVersion > 2.0 && fwVersion < 2.5)
                     {
-                        Download_2_5_Settings(address, config, fProgress);
+                        downloaded = Download_2_5_Settings(address, config, fProgress);
                     }
                     else if (fwVersion >= 2.0 && fwVersion <= 3.0)
                     {
-                        Download_3_0_Settings(address, config, fProgress);
+                        downloaded = Download_3_0_Settings(address, config, fProgress);
                     }
                     else if (fwVersion > 3.0)
                     {
-                        Download_3_0_Settings(address, config, fProgress);
+                        downloaded = Download_3_0_Settings(address, config, fProgress);
 
                         // Display Dimming
                         functionStatus = "";
@@ -1111,7 +1119,7 @@ namespace MeterView
                     fProgress.Complete();
 
                     // Kill Progress Form
-                    MessageBox.Show("Settings download complete.", "MeterView 3", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(downloaded ? "Settings download complete." : "Settings download incomplete.", "MeterView 3", MessageBoxButtons.OK, downloaded ? MessageBoxIcon.Asterisk : MessageBoxIcon.Error);
 
                     // Keeps the completed progress form visible briefly after the message box is
                     // dismissed.
@@ -1607,7 +1615,7 @@ namespace MeterView
                 {
                     floatTable = rawPacket.Substring(2, 8);
                     floatParams[i] = MVHelper.HexToFloat(floatTable);
-                    strFloatParams[i] = string.Format("{0:0.0000000}", MVHelper.HexToFloat(floatTable).ToString());
+                    strFloatParams[i] = string.Format("{0:0.0000000}", MVHelper.HexToFloat(floatTable));
                 }
             }
             frmProgress.CompleteStep(1);
@@ -2268,7 +2276,7 @@ namespace MeterView
                 {
                     floatTable = rawPacket.Substring(2, 8);
                     floatParams[i] = MVHelper.HexToFloat(floatTable);
-                    strFloatParams[i] = string.Format("{0:0.0000000}", MVHelper.HexToFloat(floatTable).ToString());
+                    strFloatParams[i] = string.Format("{0:0.0000000}", MVHelper.HexToFloat(floatTable));
                 }
             }
 
@@ -2281,7 +2289,7 @@ namespace MeterView
             rawPacket = extractMsg(rawPacket);
             if (!string.IsNullOrEmpty(rawPacket))
             {
-                rawPacket = rawPacket.Substring(4, 2);
+                rawPacket = rawPacket.Substring(2, 8);
                 float iMeterCurrent = (MVHelper.HexToFloat(rawPacket) * floatParams[20] + floatParams[23]) / 100f;
                 config.CurrentInput1 = iMeterCurrent.ToString();
             }
@@ -2417,9 +2425,9 @@ namespace MeterView
             rawPacket = extractMsg(rawPacket);
             if (!string.IsNullOrEmpty(rawPacket))
             {
-                rawPacket = rawPacket.Substring(4, 2);
+                rawPacket = rawPacket.Substring(3, 7);
                 float procVoltage = Convert.ToSingle(rawPacket);
-                config.VoltageDisplay1 = procVoltage.ToString();
+                config.VoltageDisplay2 = procVoltage.ToString(Math.Abs(procVoltage) >= 1000f ? "R" : Math.Abs(procVoltage) >= 100f ? "0.0" : "0.00");
             }
 
             frmProgress.CompleteStep(1);
@@ -3100,7 +3108,7 @@ namespace MeterView
                     {
                         floatTable = rawPacket.Substring(2, 8);
                         floatParams[i] = MVHelper.HexToFloat(floatTable);
-                        strFloatParams[i] = string.Format("{0:0.0000000}", MVHelper.HexToFloat(floatTable).ToString());
+                        strFloatParams[i] = string.Format("{0:0.0000000}", MVHelper.HexToFloat(floatTable));
                     }
 
                     frmProgress.CompleteStep(1);
@@ -3477,7 +3485,7 @@ namespace MeterView
             }
             else
             {
-                if (receivedPacket.DataReceived.Length == 0)
+                if (receivedPacket.DataReceived.Length == 0 && Debugger.IsAttached)
                 {
                     Debugger.Break();
                 }

@@ -176,6 +176,27 @@ namespace MeterView.Tests
                     Config file = ConfigSettings.ReadConfigSettingsFile(5).config;
                     Assert.Equal(file.Relay2ResetPoint, Text(form, "txtRA2Reset"));
                     Assert.Equal(file.TransmitDelay, Text(form, "txtTransDelay"));
+                    // On a comma culture (Invoke hands it to the UI thread), relay 1 in a mode the
+                    // program does not know: 3.10 still reads as 3.1, and the download is not
+                    // reported complete; then the meter is read again.
+                    CultureInfo culture = CultureInfo.CurrentCulture;
+                    lock (Ui.Closer.Seen) Ui.Closer.Seen.Clear();
+                    Ui.On(form, f => f.FormParent.TelnodorComm.QueryMeter("27", "05", "005"));
+                    try
+                    {
+                        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                        Ui.Call(form, "btnReadMeter_Click", null, EventArgs.Empty);
+                        Assert.Equal("3.10", Properties.Settings.Default.FirmwareVersion);
+                        Assert.True(Ui.Closer.Saw("Invalid Relay Mode"));
+                        Assert.False(Ui.Closer.Saw("Settings download complete."));
+                    }
+                    finally
+                    {
+                        CultureInfo.CurrentCulture = culture;
+                        Ui.On(form, f => f.FormParent.TelnodorComm.QueryMeter("27", "05", "000"));
+                    }
+                    Ui.Call(form, "btnReadMeter_Click", null, EventArgs.Empty);
+                    Assert.True(Ui.Closer.Saw("Settings download complete."));
                 });
             });
         }
@@ -232,7 +253,7 @@ namespace MeterView.Tests
         [Fact]
         public void Firmware230WritesAndReadsBackRelaysResponseAndCurrentScaling()
         {
-            App.Run(() => RoundTrip(3, "8", Common));
+            App.Run(() => RoundTrip(3, "8", Common.Concat(new[] { "txtScalingCurrentInput1", "txtScalingVoltageDisplay1", "txtScalingVoltageDisplay2" }).ToArray()));
         }
 
         [Fact]
