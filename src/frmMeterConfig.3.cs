@@ -55,12 +55,13 @@ namespace MeterView
                 {
                     return;
                 }
+                filePath = saveFileDialog1.FileName;
                 FileStream fileStream;
                 try
                 {
-                    if (File.Exists(fileName))
+                    if (File.Exists(filePath))
                     {
-                        File.Delete(fileName);
+                        File.Delete(filePath);
                     }
                     // FileMode.Create truncates an existing file at the chosen path, so the file
                     // is overwritten rather than appended to.
@@ -82,7 +83,7 @@ namespace MeterView
                     string header = "<h1><center>" + Properties.Settings.Default.CompanyModelName + " Configuration File</center></h1>";
                     renderer.WriteLine(header);
                     renderer.WriteLine("<FONT SIZE = 4><center><table border=0><tr>" + "<td width=350 nowrap=\"nowrap\"><b>Filename:</b> " + filePath + "</td>");
-                    string format = "yyyy-MM-dd hh:mm:ss";
+                    string format = "yyyy-MM-dd HH:mm:ss";
                     string space1 = "&nbsp";
                     string space3 = "&nbsp&nbsp&nbsp";
                     string space4 = "&nbsp&nbsp&nbsp&nbsp";
@@ -117,7 +118,7 @@ namespace MeterView
                         else
                             renderer.WriteLine("<td><center><TS>100 ohm RTD, 392<TSEND></center></td>");
                     }
-                    if (cbTempSensor.SelectedIndex == 3)
+                    else if (cbTempSensor.SelectedIndex == 3)
                     {
                         renderer.WriteLine("<td><center><TS>Type T, 0.1 deg<TSEND></center></td>");
                     }
@@ -285,6 +286,8 @@ namespace MeterView
         /// </summary>
         private void SetLocked()
         {
+            if (picImageLock.Image != null)
+                picImageLock.Image.Dispose();
             picImageLock.Image = new Bitmap(System.Reflection.Assembly.GetEntryAssembly().GetManifestResourceStream("MeterView.Resources.locked.png"));
             if (saved.config.Locked != "True")
             {
@@ -295,6 +298,8 @@ namespace MeterView
 
         private void SetUnlocked()
         {
+            if (picImageLock.Image != null)
+                picImageLock.Image.Dispose();
             picImageLock.Image = new Bitmap(System.Reflection.Assembly.GetEntryAssembly().GetManifestResourceStream("MeterView.Resources.unlocked.png"));
             if (saved.config.Locked != "False")
             {
@@ -462,6 +467,10 @@ namespace MeterView
                     MVLogWriter.LogEvent("Meter #" + meterId.ToString("00") + " unlocked", false);
                     SetUnlocked();
                 }
+                else
+                {
+                    return;
+                }
             }
             // The form values are copied into saved.config and persisted before the upload, so the
             // stored config reflects what is about to be sent.
@@ -513,7 +522,7 @@ namespace MeterView
 
         /// <summary>
         /// Sends one command and tries at most twice while the reply is empty. The result is false
-        /// only when an exception is thrown. Two empty replies still return true.
+        /// when an exception is thrown or both replies are empty.
         /// </summary>
         public bool Upload(string functionCode, string address, string value)
         {
@@ -538,13 +547,14 @@ namespace MeterView
             {
                 return false;
             }
-            return true;
+            return x < 2;
         }
 
         /// <summary>
         /// Uploads the current, voltage, input and response settings as one sequence. AddSteps(16)
         /// matches the sixteen CompleteStep calls below, so keep the two counts equal when adding
-        /// or removing steps.
+        /// or removing steps. After the first command that fails no further command is sent, and
+        /// the result is false after a message.
         /// </summary>
         private bool Upload10Settings(string address, FrmProgress frmProgress)
         {
@@ -567,9 +577,9 @@ namespace MeterView
             // is followed by function 32.
             value1 += "0100";
             value1 = MVHelper.Bin2Hex(value1);
-            Upload("20", address, value1);
+            bool ok = Upload("20", address, value1);
             frmProgress.CompleteStep(1);
-            this.Upload("32", address, "");
+            ok = ok && this.Upload("32", address, "");
             frmProgress.CompleteStep(1);
             // The scaled display value is padded to 4 hex digits and the word is repeated. The
             // next line swaps the bytes within each half. For example, 0x1234 gives "12341234",
@@ -578,14 +588,14 @@ namespace MeterView
             value1 = value1.Substring(value1.Length - 4, 4);
             value1 += value1.Substring(value1.Length - 4, 4);
             string value2 = Strings.Mid(value1, 3, 2) + value1.Substring(0, 2) + value1.Substring(value1.Length - 2, 2) + Strings.Mid(value1, 5, 2);
-            Upload("EF", address, "38" + value2);
+            ok = ok && Upload("EF", address, "38" + value2);
             frmProgress.CompleteStep(1);
             // 48 is formatted as hex "30" and used as the register prefix. The input is multiplied
             // by 100 before conversion, so 4 becomes 400.
             string value3 = string.Format("{0:X}", 48) + MVHelper.FloatToHex(100 * Convert.ToSingle(txtScalingCurrentInput1.Text));
-            Upload("EF", address, value3);
+            ok = ok && Upload("EF", address, value3);
             frmProgress.CompleteStep(1);
-            Upload("EF", address, "I");
+            ok = ok && Upload("EF", address, "I");
             frmProgress.CompleteStep(1);
             Thread.Sleep(500);
             // The voltage block follows the same pattern as the current block, with prefix "48"
@@ -610,24 +620,24 @@ namespace MeterView
             }
             value1 += "0100";
             value1 = MVHelper.Bin2Hex(value1);
-            Upload("20", address, value1);
+            ok = ok && Upload("20", address, value1);
             frmProgress.CompleteStep(1);
-            Upload("32", address, "");
+            ok = ok && Upload("32", address, "");
             frmProgress.CompleteStep(1);
             value1 = "0000" + string.Format("{0:X}", MVHelper.MoveDecimalPoint(txtScalingVoltageDisplay1.Text, 0));
             value1 = value1.Substring(value1.Length - 4, 4);
             value1 += value1.Substring(value1.Length - 4, 4);
             string value4 = Strings.Mid(value1, 3, 2) + value1.Substring(0, 2) + value1.Substring(value1.Length - 2, 2) + Strings.Mid(value1, 5, 2);
-            Upload("EF", address, "48" + value4);
+            ok = ok && Upload("EF", address, "48" + value4);
             frmProgress.CompleteStep(1);
             string value5 = string.Format("{0:X}", 64) + MVHelper.FloatToHex(100 * Convert.ToSingle(txtScalingVoltageInput1.Text));
-            Upload("EF", address, value5);
+            ok = ok && Upload("EF", address, value5);
             frmProgress.CompleteStep(1);
             value5 = string.Format("{0:X}", 68) + MVHelper.FloatToHex(100 * Convert.ToSingle(txtScalingVoltageInput2.Text));
-            Upload("EF", address, value5);
+            ok = ok && Upload("EF", address, value5);
             frmProgress.CompleteStep(1);
             txtScalingVoltageInput2.Text = txtScalingVoltageInput2.Text;
-            Upload("33", address, "V");
+            ok = ok && Upload("33", address, "V");
             frmProgress.CompleteStep(1);
             Thread.Sleep(500);
 
@@ -702,9 +712,9 @@ namespace MeterView
                 value1 += "0100";
             }
             value1 = MVHelper.Bin2Hex(value1);
-            Upload("20", address, value1);
+            ok = ok && Upload("20", address, value1);
             frmProgress.CompleteStep(1);
-            Upload("32", address, "");
+            ok = ok && Upload("32", address, "");
             frmProgress.CompleteStep(1);
             // The adjust value is sent as a sign, "000", and a magnitude of at least three digits.
             // For example, a magnitude of 12 gives "-000012". A magnitude of 1000 or more adds
@@ -717,16 +727,20 @@ namespace MeterView
             {
                 value1 = "+000" + string.Format("{0:000}", Math.Abs(Convert.ToInt32(MVHelper.MoveDecimalPoint(txtAdjust.Text, 0))));
             }
-            Upload("24", address, value1);
+            ok = ok && Upload("24", address, value1);
             frmProgress.CompleteStep(1);
             // Filter and bypass are always sent with "+" because only their magnitude is used.
             value1 = "+000" + string.Format("{0:000}", Math.Abs(Convert.ToInt32(MVHelper.MoveDecimalPoint(txtFilter.Text, 0))));
-            Upload("22", address, value1);
+            ok = ok && Upload("22", address, value1);
             frmProgress.CompleteStep(1);
             value1 = "+000" + string.Format("{0:000}", Math.Abs(Convert.ToInt32(MVHelper.MoveDecimalPoint(txtBypass.Text, 0))));
-            Upload("23", address, value1);
+            ok = ok && Upload("23", address, value1);
             frmProgress.CompleteStep(1);
-            return true;
+            if (!ok)
+            {
+                MessageBox.Show("A communication error occurred. Please try your command again.", "MeterView 3", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
+            return ok;
         }
     }
 }

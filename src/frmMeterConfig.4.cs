@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 
@@ -12,7 +13,7 @@ namespace MeterView
 		/// <summary>
 		/// Writes the firmware 2.0 settings as a fixed sequence of commands and advances the
 		/// progress form by one step per command. It returns false and shows a message at the first
-		/// upload it checks that fails. Commands already sent stay on the meter.
+		/// upload that fails. Commands already sent stay on the meter.
 		/// </summary>
 		private bool Upload20Settings( string address, FrmProgress frmProgress )
 		{
@@ -525,7 +526,11 @@ namespace MeterView
 				s = "0" + ((this.cbFailSafe1.Checked == false)? "0" : "1") + cbRA1Mode.SelectedIndex.ToString();
 			}
 
-			Upload( "27", address, s );
+			if( Upload( "27", address, s ) == false )
+			{
+				MessageBox.Show( "A communication error occurred. Please try your command again.", "MeterView 3", MessageBoxButtons.OK, MessageBoxIcon.Hand );
+				return false;
+			}
 
 			frmProgress.CompleteStep( 1 );
 
@@ -692,7 +697,10 @@ namespace MeterView
 			frmProgress.AddSteps( 7 );
 
 			//Most of the settings are for the firmware version 2.0
-			Upload20Settings( address, frmProgress );
+			if( Upload20Settings( address, frmProgress ) == false )
+			{
+				return false;
+			}
 
 			// Cutoff value
 			string s = "+00" + Convert.ToSingle( MVHelper.MoveDecimalPoint( this.txtCutoff.Text, 0) ).ToString("0000");
@@ -842,10 +850,10 @@ namespace MeterView
 		/// </summary>
 		private void UploadSettings( string address )
 		{
+			FrmProgress frmProgress = new FrmProgress();
 			try
 			{
 				#region 1.x
-				FrmProgress frmProgress = new FrmProgress();
 
 				frmProgress.Show();
 
@@ -854,24 +862,33 @@ namespace MeterView
 				// The version ranges are checked in ascending order, so the lower bound of each
 				// range is the upper bound of the range before it. For example, 2.4 runs the 2.0
 				// sequence and 2.5 runs the 2.5 sequence.
-				float fwVersion = Convert.ToSingle( FirmwareVersion );
+				float fwVersion = Convert.ToSingle( FirmwareVersion, CultureInfo.InvariantCulture );
+				bool written = true;
 
 				if( fwVersion >= 1.0f && fwVersion < 2.0f )
 				{
-					Upload10Settings( address, frmProgress );
+					written = Upload10Settings( address, frmProgress );
 				}
 				#endregion
 				else if( fwVersion >= 2.0f && fwVersion < 2.5 )
 				{
-					Upload20Settings( address, frmProgress );
+					written = Upload20Settings( address, frmProgress );
 				}
 				else if( fwVersion >= 2.5 && fwVersion < 3.0f )
 				{
-					Upload25Settings( address, frmProgress );
+					written = Upload25Settings( address, frmProgress );
 				}
 				else if( fwVersion >= 3.0f )
 				{
-					Upload30Settings( address, frmProgress );
+					written = Upload30Settings( address, frmProgress );
+				}
+
+				// A failed upload has already shown its message; it is neither reported nor logged
+				// as written.
+				if( !written )
+				{
+					frmProgress.Close();
+					return;
 				}
 
 				// 33	S	All settings and configurations are saved to the memory and the display is reset. *S
@@ -897,6 +914,8 @@ namespace MeterView
 			}
 			catch( Exception ex )
 			{
+				frmProgress.Close();
+
 				StringBuilder sb = new StringBuilder();
 				Exception inner = ex;
 
@@ -914,6 +933,7 @@ namespace MeterView
 				string s = "Exception caught in UploadSettings: " + ex.Message;
 
 				MVLogWriter.LogEvent( s, false );
+				MessageBox.Show( s, "MeterView 3", MessageBoxButtons.OK );
 			}
 
 		}
@@ -947,6 +967,7 @@ namespace MeterView
 			}
 			else if(cbRA1Mode.SelectedItem.ToString() == "Relay Off (Disabled)")
 			{
+				cbRA2Mode.Enabled = true;
 				txtRA1Delay.Enabled = false;
 				txtRA1OffDelay.Enabled = false;
 				txtRA1Reset.Enabled = false;
@@ -978,6 +999,7 @@ namespace MeterView
 			}
 			else if(cbRA2Mode.SelectedItem.ToString() == "Relay Off (Disabled)")
 			{
+				cbRA1Mode.Enabled = true;
 				txtRA2Delay.Enabled = false;
 				txtRA2OffDelay.Enabled = false;
 				txtRA2Reset.Enabled = false;

@@ -119,11 +119,18 @@ namespace MeterView.Tests
         /// Opens the slot with its saved settings, fills the form with values unlike the meter's,
         /// writes them, reads the meter again and checks the fields the firmware's write and read
         /// share; the read is saved as the slot's configuration and is what the dialog shows.
+        /// A write that throws, or that a command goes unanswered in, is reported as failed.
         /// </summary>
         private static void RoundTrip(int slot, string dimming, params string[] fields)
         {
             With(slot, DialogResult.No, "Saved settings", form =>
             {
+                Assert.True(Ui.On(form, f =>
+                {
+                    Ui.Get<ComboBox>(f, "cbRA1Mode").SelectedIndex = 4;
+                    Ui.Get<ComboBox>(f, "cbRA1Mode").SelectedIndex = 5;
+                    return Ui.Get<ComboBox>(f, "cbRA2Mode").Enabled;
+                }), "relay 2 stays locked after relay 1 leaves alternating for off");
                 Ui.On(form, f =>
                 {
                     string[] texts =
@@ -146,6 +153,27 @@ namespace MeterView.Tests
             });
             string[] written = fields.Select(x => Value(form, x)).ToArray();
             Ui.Closer.Answer = DialogResult.Yes;
+            // Text that is no number ends the write with the error shown and the progress form closed.
+            Set(form, "txtScalingCurrentInput1", "x");
+            Ui.Call(form, "btnWriteToMeter_Click", null, EventArgs.Empty);
+            Assert.True(Ui.Closer.Saw("Exception caught in UploadSettings") && !Application.OpenForms.OfType<FrmProgress>().Any(), "upload error not shown");
+            Set(form, "txtScalingCurrentInput1", "4.50");
+            // The meter stops answering after the filter (1.x) or the transmit delay (relay 1's mode is next), until two timeouts.
+            var meters = (System.Collections.IDictionary)typeof(MeterView.Stubs.Line).GetField("meters", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            string address = "0" + slot, after = "\x02" + (slot == 2 ? "22" : "29");
+            object meter = meters[address], port = Ui.Get<object>(Ui.Main.TelnodorComm, "comPort");
+            FieldInfo received = port.GetType().GetField("DataReceived", BindingFlags.Instance | BindingFlags.NonPublic);
+            Delegate drop = new System.IO.Ports.SerialDataReceivedEventHandler((s, e) =>
+            {
+                if (new string(Ui.Get<Queue<byte>>(port, "input").Select(b => (char)b).ToArray()).StartsWith(after)) meters.Remove(address);
+            });
+            received.SetValue(port, Delegate.Combine(drop, (Delegate)received.GetValue(port)));
+            Ui.Closer.Prepare = f => { if (Ui.Closer.Seen.Count(x => x.Contains("Meter Timeout")) == 2) meters[address] = meter; };
+            lock (Ui.Closer.Seen) Ui.Closer.Seen.Clear();
+            Ui.Call(form, "btnWriteToMeter_Click", null, EventArgs.Empty);
+            received.SetValue(port, Delegate.Remove((Delegate)received.GetValue(port), drop));
+            Ui.Closer.Prepare = f => { };
+            Assert.True(Ui.Closer.Saw("A communication error occurred") && !Ui.Closer.Saw("Settings successfully written"), "failed upload reported as written");
             // The second pass writes back, unchanged, what the first one read.
             for (int pass = 0; pass < 2; pass++)
             {
@@ -355,6 +383,13 @@ namespace MeterView.Tests
                         Ui.Call(form, "picImageLock_Click", null, EventArgs.Empty);
                         Assert.True(Ui.Closer.Saw("Incorrect password. Meter is still locked."));
                         Assert.Equal("5678", Password(form));
+                        // Cancelling the password when writing stops the write.
+                        Action<Form> typing = Ui.Closer.Prepare;
+                        Ui.Closer.Prepare = f => Ui.Closer.Answer = f is frmPwd ? DialogResult.Cancel : DialogResult.Yes;
+                        Ui.Call(form, "btnWriteToMeter_Click", null, EventArgs.Empty);
+                        Assert.False(Ui.Closer.Saw("Settings successfully written to the meter."), "written without the password");
+                        Ui.Closer.Prepare = typing;
+                        Ui.Closer.Answer = DialogResult.OK;
                         typed = "5678";
                         Ui.Call(form, "unlockMeterToolStripMenuItem_Click", null, EventArgs.Empty);
                         Assert.Equal("0000", Password(form));
@@ -408,6 +443,7 @@ namespace MeterView.Tests
                         Ui.Get<ComboBox>(f, "cbRA2Mode").SelectedIndex = 2;
                         Ui.Get<CheckBox>(f, "cbFailSafe2").Checked = true;
                         Ui.Get<ComboBox>(f, "cbIntensity").SelectedIndex = 5;
+                        Ui.Get<ComboBox>(f, "cbInputType").SelectedIndex = 3;
                     });
                     string[] names = typeof(frmMeterConfig).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                         .Where(x => typeof(TextBox).IsAssignableFrom(x.FieldType) || typeof(ComboBox).IsAssignableFrom(x.FieldType) || typeof(CheckBox).IsAssignableFrom(x.FieldType))
@@ -416,6 +452,7 @@ namespace MeterView.Tests
                     Ui.Post(form, "exportToHTMLCtrlEToolStripMenuItem_Click", null, EventArgs.Empty);
                     FileDialog(path);
                     Ui.WaitFor(() => Ui.Closer.Saw("Configuration exported successfully"));
+                    Assert.Equal(2, File.ReadAllText(path).Split(new[] { "<TS>" }, StringSplitOptions.None).Length);
                     Ui.Call(form, "loadDefaultsToolStripMenuItem_Click", null, EventArgs.Empty);
                     Assert.Equal("7.00", Text(form, "txtRA1SetPoint"));
                     Ui.Post(form, "importFromHTMLCtrlIToolStripMenuItem_Click", null, EventArgs.Empty);
