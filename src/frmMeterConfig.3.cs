@@ -3,6 +3,7 @@ using System;
 using System.Configuration;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Web;
@@ -138,7 +139,7 @@ namespace MeterView
                     // The firmware text is parsed with Convert.ToSingle. Text that does not parse
                     // throws, and only IOException is caught in this method, so any other
                     // exception reaches the caller.
-                    if ((double)Convert.ToSingle(txtFirmwareRev.Text) >= 2.5)
+                    if ((double)Convert.ToSingle(txtFirmwareRev.Text, CultureInfo.InvariantCulture) >= 2.5)
                     {
                         renderer.WriteLine("<td><table border=1><tr><th nowrap=\"nowrap\" COLSPAN=1>Function Type</th></tr>");
                         renderer.WriteLine("<tr><td><center><FUNCTIONTYPE>" + cbFunctionType.SelectedItem + "<FUNCTIONTYPEEND></center></td></tr></table>");
@@ -196,14 +197,14 @@ namespace MeterView
                     // Firmware 2.5 and later adds the Cutoff and RS422 columns. The header cells
                     // here and the value cells below use the same test, so the columns stay
                     // aligned.
-                    if (Convert.ToDouble(FirmwareVersion) >= 2.5)
+                    if (Convert.ToDouble(FirmwareVersion, CultureInfo.InvariantCulture) >= 2.5)
                     {
                         renderer.WriteLine("<th>Cutoff</th>");
                         renderer.WriteLine("<th>RS422 Mode</th>");
                     }
                     renderer.WriteLine("</tr><tr>");
                     renderer.WriteLine("<td><center><ADJUST>" + txtAdjust.Text + "<ADJUSTEND></center></td>" + "<td><center><FILTER>" + txtFilter.Text + "<FILTEREND></center></td>" + "<td><center><BYPASS>" + txtBypass.Text + "<BYPASSEND></center>" + "<td><center><TTD>" + txtTransDelay.Text + "<TTDEND></center></td>");
-                    if (Convert.ToDouble(FirmwareVersion) >= 2.5)
+                    if (Convert.ToDouble(FirmwareVersion, CultureInfo.InvariantCulture) >= 2.5)
                     {
                         renderer.WriteLine("<td><center><CUTOFF>" + txtCutoff.Text + "<CUTOFFEND></center></td>");
                         renderer.WriteLine("<td><center><RS422>" + cbRS422.Checked.ToString() + "<RS422END></center></td>");
@@ -216,12 +217,12 @@ namespace MeterView
                     renderer.WriteLine("<tr><td><center><PASSWORD><PASSWORDEND></center></td>" + "<td><center><Address>" + saved.settings.MeterAddress + "<AddressEND></center></td>");
                     renderer.WriteLine("</tr></table></center></td></tr></table><br>");
                     renderer.WriteLine("<table border=0><tr><td>");
-                    if (Convert.ToDouble(FirmwareVersion) >= 2.5)
+                    if (Convert.ToDouble(FirmwareVersion, CultureInfo.InvariantCulture) >= 2.5)
                     {
                         renderer.WriteLine("<center><table border=1>");
                         // The Display Intensity table is added only from firmware 3.0. Below 3.0
                         // this block writes only the opening table tag.
-                        if (Convert.ToDouble(FirmwareVersion) >= 3.0)
+                        if (Convert.ToDouble(FirmwareVersion, CultureInfo.InvariantCulture) >= 3.0)
                         {
                             renderer.WriteLine("<tr><th COLSPAN=1>Display Intensity</th></tr>");
                             renderer.WriteLine("<tr><td><center><DISPLAYDIMMING>" + cbIntensity.SelectedItem + "<DISPLAYDIMMINGEND></center></td></tr></table><br>");

@@ -214,10 +214,10 @@ namespace MeterView
                 // map to 1. Any unknown name falls back to 0.
                 if (tempSensor.Equals("Type K")) { cbTempSensor.SelectedIndex = 1; }
                 else if (tempSensor.Equals("Type T")) { cbTempSensor.SelectedIndex = 2; }
-                else if (tempSensor.Equals("Type T (0.1°)")) { cbTempSensor.SelectedIndex = 3; }
+                else if (tempSensor.Equals("Type T (0.1°)") || tempSensor.Equals("Type T, 0.1 deg")) { cbTempSensor.SelectedIndex = 3; }
                 else if (tempSensor.Equals("Type E")) { cbTempSensor.SelectedIndex = 4; }
                 else if (tempSensor.Equals("100 Ohm Pt RTD (385)")) { cbTempSensor.SelectedIndex = 0; }
-                else if (tempSensor.Equals("100 Ohm Pt RTD (392)")) { cbTempSensor.SelectedIndex = 1; }
+                else if (tempSensor.Equals("100 Ohm Pt RTD (392)") || tempSensor.Equals("100 ohm RTD, 392")) { cbTempSensor.SelectedIndex = 1; }
                 else { cbTempSensor.SelectedIndex = 0; }
                 if (StringExtensions.StringExtensions.GetTagValue(strLine, "FC").Equals("degrees C")) { cbTemperature.SelectedIndex = 1; }
                 else { cbTemperature.SelectedIndex = 0; }

@@ -444,6 +444,7 @@ namespace MeterView.Tests
                         Ui.Get<CheckBox>(f, "cbFailSafe2").Checked = true;
                         Ui.Get<ComboBox>(f, "cbIntensity").SelectedIndex = 5;
                         Ui.Get<ComboBox>(f, "cbInputType").SelectedIndex = 3;
+                        Ui.Get<ComboBox>(f, "cbTempSensor").SelectedIndex = 1;
                     });
                     string[] names = typeof(frmMeterConfig).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                         .Where(x => typeof(TextBox).IsAssignableFrom(x.FieldType) || typeof(ComboBox).IsAssignableFrom(x.FieldType) || typeof(CheckBox).IsAssignableFrom(x.FieldType))
