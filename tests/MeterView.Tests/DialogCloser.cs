@@ -18,6 +18,8 @@ namespace MeterView.Tests
         public DialogResult Answer;
         public Action<Form> Prepare = f => { };
         public readonly List<string> Seen = new List<string>();
+        /// <summary>Forms answered and not hidden yet: a Close queued twice by a busy UI thread answers once.</summary>
+        private readonly HashSet<Form> answered = new HashSet<Form>();
 
         public DialogCloser(DialogResult answer = DialogResult.OK, params string[] dialogs)
         {
@@ -42,7 +44,8 @@ namespace MeterView.Tests
 
         private void Close(Form f)
         {
-            if (f.IsDisposed || !f.Visible) return;
+            if (f.IsDisposed || !f.Visible || !answered.Add(f)) return;
+            f.VisibleChanged += Hidden;
             lock (Seen) Seen.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)
                 .Concat(f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f)))));
             Prepare(f);
@@ -54,6 +57,13 @@ namespace MeterView.Tests
             }
             f.DialogResult = Answer;
             f.Close();
+        }
+
+        /// <summary>A form shown again, as frmSetup is, is answered again.</summary>
+        private void Hidden(object sender, EventArgs e)
+        {
+            answered.Remove((Form)sender);
+            ((Form)sender).VisibleChanged -= Hidden;
         }
 
         public bool Saw(string text)
