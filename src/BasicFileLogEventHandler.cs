@@ -14,6 +14,7 @@ namespace MeterView
     {
         StreamWriter stream = null;
         bool append = true;
+        string filename = null;
  
         /** Initialize the class
          * @param filename the name of the file to write to */
@@ -21,6 +22,7 @@ namespace MeterView
         {
                if (filename != null)
             {
+                this.filename = filename;
 
                 FileMode mode;
 
@@ -61,10 +63,15 @@ namespace MeterView
             }
         }
 
-        /** Allow the mode to be changed.
+        /** Allow the mode to be changed. An open file is opened again in the new mode, so false
+         * empties it.
          * @param flag true for append mode (default) or false. */
         public void setAppend(bool flag) {
             this.append = flag;
+            if (stream != null) {
+                stream.Close();
+                stream = new StreamWriter(filename, flag, Encoding.UTF8, 4096);
+            }
         }
         /** Get the mode */
         public bool getAppend() {

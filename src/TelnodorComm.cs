@@ -468,8 +468,9 @@ namespace MeterView
                     receivedDataString.Clear();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MVLogWriter.LogEvent("Exception caught in serialPort_Rx: " + ex.Message, false);
             }
         }
 
@@ -953,6 +954,7 @@ namespace MeterView
         {
             // Get the Meter Software Version number
             double fwVersion = 2.0;
+            FrmProgress fProgress = new FrmProgress();
 
             try
             {
@@ -963,7 +965,6 @@ namespace MeterView
                     string strStatus = string.Empty;
 
                     // Open progress form
-                    FrmProgress fProgress = new FrmProgress();
                     fProgress.Show();
 
                     // Detect meter firmware revision
@@ -1128,6 +1129,7 @@ namespace MeterView
             }
             catch (Exception  ex)
             {
+                fProgress.Close();
                 throw new ApplicationException("Exception caught in DownloadSettings: " + ex.Message);
             }
 
