@@ -526,11 +526,7 @@ namespace MeterView
     {
       if (value.Contains("."))
       {
-        if (value.IndexOf(".") == 0)
-        {
-          formattedValue = Decimal.Round(Convert.ToDecimal(value), 3, MidpointRounding.AwayFromZero).ToString();
-        }
-        else if (value.IndexOf(".") == 1)
+        if (value.IndexOf(".") <= 1)
         {
           formattedValue = Decimal.Round(Convert.ToDecimal(value), 3, MidpointRounding.AwayFromZero).ToString();
         }
