@@ -12,7 +12,7 @@ namespace MeterView
         /// <summary>
         /// Creates the controls that the other parts of this class declare. Combo items are in the
         /// order the code's indexes assume (see SyncConfigSettingsToFormControls and the uploads).
-        /// Dispose is in frmMeterConfig.6.cs.
+        /// Dispose is in frmMeterConfig.OutputsKeysDecimals.cs.
         /// </summary>
         private void InitializeComponent()
         {
