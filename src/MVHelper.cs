@@ -122,7 +122,7 @@ namespace MeterView
         {
             var sb = new StringBuilder(data.Length * 3);
             foreach (byte b in data)
-                sb.Append(Convert.ToString((int)b, 16).PadLeft(2, '0').PadRight(3, ' '));
+                sb.Append(Convert.ToString(b, 16).PadLeft(2, '0').PadRight(3, ' '));
             return sb.ToString().ToUpper();
         }
 

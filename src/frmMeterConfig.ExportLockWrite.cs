@@ -139,7 +139,7 @@ namespace MeterView
                     // The firmware text is parsed with Convert.ToSingle. Text that does not parse
                     // throws, and only IOException is caught in this method, so any other
                     // exception reaches the caller.
-                    if ((double)Convert.ToSingle(txtFirmwareRev.Text, CultureInfo.InvariantCulture) >= 2.5)
+                    if (Convert.ToSingle(txtFirmwareRev.Text, CultureInfo.InvariantCulture) >= 2.5)
                     {
                         renderer.WriteLine("<td><table border=1><tr><th nowrap=\"nowrap\" COLSPAN=1>Function Type</th></tr>");
                         renderer.WriteLine("<tr><td><center><FUNCTIONTYPE>" + cbFunctionType.SelectedItem + "<FUNCTIONTYPEEND></center></td></tr></table>");

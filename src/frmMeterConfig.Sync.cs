@@ -100,16 +100,16 @@ namespace MeterView
         case 0:
           // Removing all four pages and re-adding them puts them back in a fixed order, including
           // a page that input types 2 and 3 removed earlier.
-          tabControl1.Controls.Remove((Control) tabPage2);
-          tabControl1.Controls.Remove((Control) tabPage3);
-          tabControl1.Controls.Remove((Control) tabPage4);
-          tabControl1.Controls.Remove((Control) tabPage5);
+          tabControl1.Controls.Remove(tabPage2);
+          tabControl1.Controls.Remove(tabPage3);
+          tabControl1.Controls.Remove(tabPage4);
+          tabControl1.Controls.Remove(tabPage5);
           // Re-adding after removal keeps each page in the collection once, in the order tabPage2
           // to tabPage5.
-          tabControl1.Controls.Add((Control) tabPage2);
-          tabControl1.Controls.Add((Control) tabPage3);
-          tabControl1.Controls.Add((Control) tabPage4);
-          tabControl1.Controls.Add((Control) tabPage5);
+          tabControl1.Controls.Add(tabPage2);
+          tabControl1.Controls.Add(tabPage3);
+          tabControl1.Controls.Add(tabPage4);
+          tabControl1.Controls.Add(tabPage5);
           cbDecimalRT.Visible = false;
           labelDecimalRT.Visible = false;
           cbDecimalRT.Enabled = false;
@@ -136,14 +136,14 @@ namespace MeterView
           cbDecimalI_SelectedIndexChanged(sender, e);
           break;
         case 1:
-          tabControl1.Controls.Remove((Control) tabPage2);
-          tabControl1.Controls.Remove((Control) tabPage3);
-          tabControl1.Controls.Remove((Control) tabPage4);
-          tabControl1.Controls.Remove((Control) tabPage5);
-          tabControl1.Controls.Add((Control) tabPage2);
-          tabControl1.Controls.Add((Control) tabPage3);
-          tabControl1.Controls.Add((Control) tabPage4);
-          tabControl1.Controls.Add((Control) tabPage5);
+          tabControl1.Controls.Remove(tabPage2);
+          tabControl1.Controls.Remove(tabPage3);
+          tabControl1.Controls.Remove(tabPage4);
+          tabControl1.Controls.Remove(tabPage5);
+          tabControl1.Controls.Add(tabPage2);
+          tabControl1.Controls.Add(tabPage3);
+          tabControl1.Controls.Add(tabPage4);
+          tabControl1.Controls.Add(tabPage5);
           cbDecimalRT.Visible = false;
           labelDecimalRT.Visible = false;
           cbDecimalRT.Enabled = false;
@@ -169,7 +169,7 @@ namespace MeterView
           break;
         case 2:
           // For input types 2 and 3 tabPage2 is taken out. Types 0 and 1 restore it.
-          tabControl1.Controls.Remove((Control) tabPage2);
+          tabControl1.Controls.Remove(tabPage2);
           cbDecimalRT.Visible = true;
           labelDecimalRT.Visible = true;
           cbDecimalRT.Enabled = false;
@@ -180,13 +180,13 @@ namespace MeterView
           // The sensor list is rebuilt for each temperature input type. Any index stored for the
           // other list no longer matches the items.
           cbTempSensor.Items.Clear();
-          cbTempSensor.Items.Add((object) "Type J");
-          cbTempSensor.Items.Add((object) "Type K");
-          cbTempSensor.Items.Add((object) "Type T");
-          cbTempSensor.Items.Add((object) "Type T (0.1°)");
-          cbTempSensor.Items.Add((object) "Type E");
-          cbTemperature.SelectedItem = (object) "Degrees F";
-          cbTempSensor.SelectedItem = (object) "Type J";
+          cbTempSensor.Items.Add("Type J");
+          cbTempSensor.Items.Add("Type K");
+          cbTempSensor.Items.Add("Type T");
+          cbTempSensor.Items.Add("Type T (0.1°)");
+          cbTempSensor.Items.Add("Type E");
+          cbTemperature.SelectedItem = "Degrees F";
+          cbTempSensor.SelectedItem = "Type J";
           cbTemperature.Enabled = true;
           cbTempSensor.Enabled = true;
           // Index 3 is the "Type T (0.1°)" item. It selects decimal index 0, and every other
@@ -213,7 +213,7 @@ namespace MeterView
           cbDecimalRT_SelectedIndexChanged(sender, e);
           break;
         case 3:
-          tabControl1.Controls.Remove((Control) tabPage2);
+          tabControl1.Controls.Remove(tabPage2);
           // A FirmwareVersion that does not parse as a number throws here, and the exception
           // reaches the caller.
           if (Convert.ToDouble(FirmwareVersion, CultureInfo.InvariantCulture) >= 3.3 && (ProductId == "SFT031" || ProductId == "SFT077"))
@@ -234,9 +234,9 @@ namespace MeterView
           cbDecimalV.Enabled = false;
           labelDecimalV.Enabled = false;
           cbTempSensor.Items.Clear();
-          cbTempSensor.Items.Add((object) "100 Ohm Pt RTD (385)");
-          cbTempSensor.Items.Add((object) "100 Ohm Pt RTD (392)");
-          cbTempSensor.SelectedItem = (object) "100 Ohm Pt RTD (385)";
+          cbTempSensor.Items.Add("100 Ohm Pt RTD (385)");
+          cbTempSensor.Items.Add("100 Ohm Pt RTD (392)");
+          cbTempSensor.SelectedItem = "100 Ohm Pt RTD (385)";
           cbTemperature.Enabled = true;
           cbTempSensor.Enabled = true;
           txtCutoff.Enabled = false;
@@ -513,7 +513,7 @@ namespace MeterView
       {
         // The built message is not used. The bare throw rethrows the original exception with its
         // stack trace.
-        string.Concat((object) "Exception caught in SyncConfigSettingsToFormControls: ", (object) e.InnerException);
+        string.Concat("Exception caught in SyncConfigSettingsToFormControls: ", e.InnerException);
         throw;
       }
     }

@@ -611,7 +611,7 @@ namespace MeterView
                 // Time for one poll times the number of enabled meters approximates one full
                 // sweep. Example: 120 ms with 10 enabled meters gives 1.2, rounded to whole
                 // seconds and shown as "1.00 sec".
-                double freq = ((double)this.elapsedMS + 0) / 1000.0 * this.TotalEnabledMeters;
+                double freq = this.elapsedMS / 1000.0 * this.TotalEnabledMeters;
                 if (freq < 1)
                 {
                     tsStatusUpdateRate.Text = "Update rate: < 1 sec.";
